@@ -58,7 +58,7 @@ public static class Constants
 			return array[array.Length - 1];
 	}
 
-	public static int SafeGet(int[] array, int indexVal)
+	public static int SafeGet(this int[] array, int indexVal)
 	{
 		if(array == null)
 			return 0;

@@ -98,6 +98,7 @@ public class GameManager : MonoBehaviour {
 
         SoundManager.Instance.PlayAmbient("Ambience_Space", 0.5f);
         PlayerController.Instance.LoadPlayerData();
+        PilotController.Instance.LoadPilotData();
         MenuSystem.Instance.ScreenFaderFadeOut(1.0f);
     }
 

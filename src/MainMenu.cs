@@ -69,7 +69,7 @@ public class MainMenu : MenuScreen
 	public override void UpdateUI()
 	{
 		base.UpdateUI();
-		if(GameManager.currGameState == GameManager.GameState.None){
+		if(GameManager.currGameState == GameManager.GameState.InMenus){
 			TopBtnPanel.gameObject.SetActive(true);	
 		}
 		UpdateUIForCurrentShip();	

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleTween;
-using UnityEngine.SocialPlatforms.Impl;
 using Facebook.Unity;
 
 public class MenuSystem : MonoBehaviour
@@ -194,7 +193,7 @@ public class MenuSystem : MonoBehaviour
 			.OnCompleted(onCompletedCB);
 	}
 
-	public void ScreenFaderFadeOut(float time)
+	public void ScreenFaderFadeOut(float time = 0.5f)
 	{
 		if(screenFade.gameObject.activeSelf){
 			SimpleTween.SimpleTweener.AddTween(() => screenFade.alpha, x => screenFade.alpha = x, 0.0f, time)

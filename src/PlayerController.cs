@@ -602,7 +602,7 @@ public class PlayerController : MonoBehaviour
     {
         if (currentShip == null) return;
 
-        if (GameManager.Instance != null && GameManager.currGameState == GameManager.GameState.Menu)
+        if (GameManager.Instance != null && GameManager.currGameState == GameManager.GameState.InMenus)
         {
             Ship.InMenuRotate();
         }

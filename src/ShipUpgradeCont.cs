@@ -58,7 +58,7 @@ public class ShipUpgradeCont : MonoBehaviour
 	public void UpdateInfo()
 	{
 		// Outside the main menu the rows are left unchanged.
-		if (GameManager.currGameState == GameManager.GameState.MAINMENU)
+		if (GameManager.currGameState == GameManager.GameState.InMenus)
         {
         	// Levels are stored from zero, so both the level and the maximum are shown plus one;
         	// with a maximum of 4, stored level 2 reads "3/5".

@@ -22,7 +22,7 @@ public class WatchToEarnButton : MonoBehaviour
         if (earnAmountTxt != null)
         {
             // Only COINS and GEM are handled; any other currency leaves the label text unchanged.
-            if (earnCurrType == DBMgr.CURRENCY.COINS)
+            if (earnCurrType == DBMgr.CURRENCY.COIN)
                 earnAmountTxt.text = "x " + DBMgr.coinPerAdView;
 
             if (earnCurrType == DBMgr.CURRENCY.GEM)
@@ -43,7 +43,7 @@ public class WatchToEarnButton : MonoBehaviour
         // no feedback is shown.
         if (AdMgr.Instance.CanShowRewardedVideo)
         {
-            if (earnCurrType == DBMgr.CURRENCY.COINS)
+            if (earnCurrType == DBMgr.CURRENCY.COIN)
                 AdMgr.Instance.ShowRewardVideo(DBMgr.Instance.RewardCoinsForAdView, DBMgr.WATCH_AD_REWARD.EARN_COIN, null);
 
             if (earnCurrType == DBMgr.CURRENCY.GEM)

@@ -70,7 +70,7 @@ public class PilotController : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the saved pilot by item ID; the index stops at the match or ends at allPilots.Length
+    /// Finds the saved pilot by item ID; the index stops at the match or falls back to pilot 0
     /// when none matches.
     /// </summary>
     public void LoadShipLastPilotID()
@@ -84,6 +84,8 @@ public class PilotController : MonoBehaviour
 
             PilotIndex++;
         }
+        if (PilotIndex >= allPilots.Length)
+            PilotIndex = 0;
         // The lookup below matches on IndexID, so this relies on each pilot's IndexID equalling
         // its array position.
         SetUpPilotWithIndex(PilotIndex);

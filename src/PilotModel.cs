@@ -49,7 +49,7 @@ public class PilotModel : ShopItem
     
     public void ToggleModel(bool show)
     {
-        gameObject.SetActive(false);
+        gameObject.SetActive(show);
     }
 
     /// <summary>

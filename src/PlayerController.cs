@@ -468,6 +468,7 @@ public class PlayerController : MonoBehaviour
     #region OBSTACLE&PICKUP_CALLBACK
     public void UpdateShield(int shieldPlus = 1)
     {
+        shieldsLeft = Mathf.Min(shieldsLeft + shieldPlus, Ship.MaxShield);
         ShowSmashParticles();
     }
 

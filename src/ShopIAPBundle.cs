@@ -78,7 +78,7 @@ public class ShopIAPBundle : MonoBehaviour
 
 		if(itemID == Constants.IAP_NOAds)
 		{
-			gameObject.SetActive(DBMgr.hasNoAdsPack);
+			gameObject.SetActive(!DBMgr.hasNoAdsPack);
 		}
 
 		if(itemID == "starter_pack_bundle")

@@ -36,7 +36,7 @@ public class ShopPopUp : BasePopView
     {
         // Bundles are looked up again on every refresh, so children added or removed since the
         // last call are picked up.
-        allIAPBundles = this.GetComponentsInChildren<ShopIAPBundle>();
+        allIAPBundles = this.GetComponentsInChildren<ShopIAPBundle>(true);
         
         if (allIAPBundles != null)
         {

@@ -7,8 +7,9 @@ namespace PixelShip {
 		public override void ApplyPowerup() {
 			// Does nothing when there is no player or ship yet.
 			if (PlayerController.Instance != null && PlayerController.Instance.Ship != null) {
-				PlayerController.Instance.UpdateThrust(PlayerController.Instance.Ship.ThrustLevel, false);
+				PlayerController.Instance.UpdateThrust(thrustToReward, false);
 			}
+			PowerupManager.OnPowerupCompleted(this);
 		}
 
 		public override void Cancel() {

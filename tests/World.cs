@@ -20,7 +20,7 @@ public static class World {
     }
 
     // Clears the engine, then puts every static of the game and the stand-ins back to its value at the process's start.
-    public static void New(bool online = true) {
+    public static void New(bool online = true, int seed = 1) {
         Engine.Reset();
         if (statics == null) {
             statics = new System.Collections.Generic.List<(FieldInfo, object)>();
@@ -36,6 +36,7 @@ public static class World {
             if (!f.IsInitOnly) f.SetValue(null, Copy(v));
             else if (f.GetValue(null) is System.Collections.ICollection) f.FieldType.GetMethod("Clear", Type.EmptyTypes)?.Invoke(f.GetValue(null), null);
         PlayFab.Backend.Reset();
+        typeof(UnityEngine.Random).GetField("rng", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new System.Random(seed));
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
         if (!online) Application.internetReachability = NetworkReachability.NotReachable;
         Output = new StringWriter();

@@ -159,7 +159,7 @@ namespace UnityEngine {
     }
 
     public static class Random {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
 
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);

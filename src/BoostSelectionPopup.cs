@@ -112,7 +112,7 @@ public void UpdateCostInfo(string lastBoostInfo = "")
 		totalCostText.color = Color.white;
 	
 	if(startSmashingBtn != null)
-		startSmashingBtn.gameObject.SetActive(GameManager.Instance.HasFundsToStart());
+		startSmashingBtn.gameObject.SetActive(GameManager.Instance.isDiffAvailable && GameManager.Instance.HasFundsToStart());
 }
 #endregion
 

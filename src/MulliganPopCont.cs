@@ -45,7 +45,7 @@ public class MulliganPopCont : BasePopView
 		// The score and distance count-ups take half the close delay, so they finish while the
 		// heart is still melting.
 		iTween.ValueTo(this.gameObject, iTween.Hash("from", 0,
-		                                            "to", PlayerController.Instance.SmashesThisRace,
+		                                            "to", PlayerController.Instance.SmashScoreThisRace,
 		                                            "onUpdate", "onUpdateScore",
 		                                            "time", closeDelay*0.5f));
 

@@ -47,6 +47,7 @@ public class PopupMgr : MonoBehaviour
                 popup.OnHidePopup();
             }
         }
+        popupHistory.Clear();
     }
 
     public void ShowPopupByType(Constants.PopupType type)

@@ -23,4 +23,35 @@ public class BootTests {
         Assert.DoesNotContain("Guest Login", shown);
         Assert.Equal(0, Engine.ActiveScene);
     }
+
+    [Fact]
+    public void AStoredDeviceLoginSignsInAtOnceOnTheNextStart() {
+        World.Boot();
+        string id = PlayFab.Backend.Current.PlayFabId;
+        MenuJobsTests.Restart();
+        Assert.DoesNotContain("Guest Login", World.Run("wait 6", "show"));
+        World.Run("wait 1");
+        Assert.Equal(1, Engine.ActiveScene);
+        Assert.Single(PlayFab.Backend.Accounts);
+        Assert.Equal(id, (string)PFMgr.PF_playFabID);
+        World.Clean();
+    }
+
+    [Fact]
+    public void FacebookLoginSignsInAndTheStoredTokenSignsInAtOnceOnTheNextStart() {
+        World.New();
+        World.Run("wait 6", "tap AsyncSceneLoader.LognWithFB", "wait 3");
+        Assert.Equal(1, Engine.ActiveScene);
+        string token = PlayFab.Backend.Current.FacebookToken;
+        Assert.False(string.IsNullOrEmpty(token));
+        Assert.Equal(PFMgr.AUTH_TYPE.LOGIN_FACEBOOK, PFMgr.PF_AuthType);
+        Assert.False(string.IsNullOrEmpty(PFMgr.PF_FB_ID));
+        MenuJobsTests.Restart();
+        Assert.DoesNotContain("Login with Facebook", World.Run("wait 6", "show"));
+        World.Run("wait 1");
+        Assert.Equal(1, Engine.ActiveScene);
+        Assert.Single(PlayFab.Backend.Accounts);
+        Assert.Equal(token, PlayFab.Backend.Current.FacebookToken);
+        World.Clean();
+    }
 }

@@ -28,7 +28,7 @@ public static class World {
                 foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters && t != typeof(Engine))) {
                     System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsLiteral && (!f.IsInitOnly || t.Namespace?.StartsWith("UnityEngine") != true))
+                        if (!f.IsLiteral && (!f.IsInitOnly || t != typeof(LayerMask)))
                             statics.Add((f, Copy(f.GetValue(null))));
                 }
         }

@@ -26,7 +26,6 @@ namespace UnityEngine {
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return GetHashCode(); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, null, null, parent); }
@@ -51,7 +50,6 @@ namespace UnityEngine {
                     }
             return found.ToArray();
         }
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
     }
 
     public sealed class GameObject : Object {
@@ -62,10 +60,7 @@ namespace UnityEngine {
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] types) : this(name, true) {
-            foreach (Type t in types) AddComponent(t);
-        }
+        public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool root) {
             this.name = name;
             transform = new RectTransform();
@@ -110,7 +105,6 @@ namespace UnityEngine {
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
@@ -123,23 +117,12 @@ namespace UnityEngine {
             found.AddRange(components.OfType<T>());
             foreach (Transform c in transform.children.ToArray()) c.go.Collect(found, includeInactive);
         }
-        public T GetComponentInParent<T>() {
-            for (Transform t = transform; t != null; t = t.parent) {
-                T c = t.go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour b) Engine.Call(b, methodName, value, true);
         }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            foreach (GameObject g in Tree()) g.SendMessage(methodName, value, options);
-        }
     }
 
     public class Component : Object {
@@ -149,16 +132,11 @@ namespace UnityEngine {
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return go.tag == t; }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
             go.SendMessage(methodName, value, options);
         }
-        public void BroadcastMessage(string methodName, object value = null) { go.BroadcastMessage(methodName, value); }
     }
 
     public class Behaviour : Component {
@@ -177,23 +155,14 @@ namespace UnityEngine {
     }
 
     public class MonoBehaviour : Behaviour {
+        public void Invoke(string methodName, float time) {
+            Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time });
+        }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
         public Coroutine StartCoroutine(string methodName, object value = null) {
             MethodInfo m = Engine.Method(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
-        public void StopCoroutine(Coroutine routine) { Engine.routines.RemoveAll(r => r == routine); }
-        public void StopCoroutine(IEnumerator routine) { Engine.routines.RemoveAll(r => r.stack.Contains(routine)); }
-        public void StopCoroutine(string methodName) { Engine.routines.RemoveAll(r => r.owner == this && r.method == methodName); }
-        public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
-        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) {
-            Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
-        }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.method == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable {
@@ -211,15 +180,6 @@ namespace UnityEngine {
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-        public void SetSiblingIndex(int index) {
-            if (parentT == null) return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(Math.Min(index, parentT.children.Count), this);
-        }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
 
         public Vector3 position {
             get { return parentT == null ? lp : parentT.TransformPoint(lp); }
@@ -232,8 +192,6 @@ namespace UnityEngine {
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p) {
             Vector3 local = lp + lr * Vector3.Scale(ls, p);
@@ -244,19 +202,10 @@ namespace UnityEngine {
             local = Quaternion.Inverse(lr) * local;
             return new Vector3(local.x / ls.x, local.y / ls.y, local.z / ls.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void LookAt(Vector3 target) {
-            if (target != position) rotation = Quaternion.LookRotation(target - position);
-        }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -278,32 +227,23 @@ namespace UnityEngine {
     }
 
     public class RectTransform : Transform {
-        public Vector2 sizeDelta = new Vector2(100, 100), anchoredPosition, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100), pivot = new Vector2(0.5f, 0.5f);
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }
 
     public static class Time {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
-        public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class Coroutine : YieldInstruction {
         internal MonoBehaviour owner;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Func<bool> waiting;
         internal bool done;
@@ -312,11 +252,10 @@ namespace UnityEngine {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation = true;
-        public int priority;
     }
 
     public class Collider : Component {
-        public bool enabled = true, isTrigger = true;
+        public bool enabled = true;
         internal virtual Engine.Box WorldBox { get { return new Engine.Box(transform.position, transform.lossyScale); } }
     }
     public class BoxCollider : Collider {
@@ -333,9 +272,9 @@ namespace UnityEngine {
         }
     }
     public class Rigidbody : Component {
-        public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
-        public Vector3 velocity, angularVelocity;
+        public float mass = 1f;
+        public bool useGravity = true;
+        public Vector3 velocity;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
             bool instant = mode == ForceMode.Impulse || mode == ForceMode.VelocityChange;
             bool massless = mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange;
@@ -353,7 +292,7 @@ namespace UnityEngine {
     }
 
     public static class Engine {
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
         class Scene { public string name; public Action build; }
         internal struct Box {
             public Vector3 min, max;
@@ -371,14 +310,12 @@ namespace UnityEngine {
         static HashSet<long> touching = new HashSet<long>();
         static AsyncOperation pendingLoad;
         static int pendingScene = -1;
-        internal static float levelLoadTime;
 
         public static bool Loading { get; private set; }
         public static int ActiveScene { get; private set; } = -1;
         public static readonly List<Exception> Errors = new List<Exception>();
 
         public static void RegisterScene(int index, string name, Action build) { scenes[index] = new Scene { name = name, build = build }; }
-        public static string SceneName(int index) { return scenes[index].name; }
         public static int SceneIndex(string name) { return scenes.First(s => s.Value.name == name).Key; }
 
         public static GameObject Prefab(string name) { return new GameObject(name, false) { prefab = true }; }
@@ -388,9 +325,8 @@ namespace UnityEngine {
             roots.Clear(); components.Clear(); routines.Clear(); invokes.Clear(); destroys.Clear();
             scenes.Clear(); toStart.Clear(); touching.Clear(); Errors.Clear();
             pendingLoad = null; pendingScene = -1; ActiveScene = -1; Loading = false;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = levelLoadTime = 0f;
+            Time.time = Time.deltaTime = 0f;
             Time.timeScale = 1f;
-            Time.frameCount = 0;
         }
 
         internal static AsyncOperation RequestLoad(int index) {
@@ -399,15 +335,12 @@ namespace UnityEngine {
         }
 
         public static void Step(float seconds) {
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += seconds;
-            Time.frameCount++;
             RunStarts();
             Broadcast("FixedUpdate");
             foreach (Rigidbody rb in components.OfType<Rigidbody>().ToArray())
-                if (!rb.isKinematic && rb.go.Live) {
+                if (rb.go.Live) {
                     if (rb.useGravity) rb.velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
                     rb.transform.position += rb.velocity * Time.deltaTime;
                 }
@@ -421,7 +354,7 @@ namespace UnityEngine {
             }
             foreach (Invocation i in invokes.ToArray()) {
                 if (!invokes.Contains(i) || i.at > Time.time) continue;
-                if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (i.owner) Call(i.owner, i.method);
             }
             Broadcast("LateUpdate");
@@ -441,7 +374,6 @@ namespace UnityEngine {
             Loading = true;
             try { scenes[index].build(); } finally { Loading = false; }
             ActiveScene = index;
-            levelLoadTime = Time.time;
             foreach (GameObject g in roots.ToArray()) if (!before.Contains(g) && g.Live) Activate(g);
             op.progress = 1f;
             op.isDone = true;
@@ -559,7 +491,7 @@ namespace UnityEngine {
             }
             try {
                 object result = m.Invoke(b, args);
-                if (result is IEnumerator e) StartRoutine(b, e, name);
+                if (result is IEnumerator e) StartRoutine(b, e);
             } catch (TargetInvocationException ex) { Report(ex.InnerException); }
         }
 
@@ -568,8 +500,8 @@ namespace UnityEngine {
             Console.Error.WriteLine("Exception: " + ex);
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string method = null) {
-            var c = new Coroutine { owner = owner, method = method };
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine) {
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             routines.Add(c);
             Resume(c);
@@ -688,10 +620,8 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SceneManagement {
-    public enum LoadSceneMode { Single, Additive }
     public struct Scene {
         public int buildIndex { get; internal set; }
-        public string name { get { return Engine.SceneName(buildIndex); } }
     }
     public static class SceneManager {
         public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.ActiveScene }; }

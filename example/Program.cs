@@ -34,8 +34,12 @@ public static class Program {
         output.WriteLine("> " + line.Trim());
         string[] target = words.Length > 1 ? words[1].Split('.') : null;
         string rest = words.Length > 2 ? words[2] : null;
+        try { Command(words, target, rest, output); } catch (Exception e) { output.WriteLine("error: " + e.Message); }
+    }
+
+    static void Command(string[] words, string[] target, string rest, TextWriter output) {
         switch (words[0]) {
-            case "tap": Tap(target[0], target[1], rest, output); break;
+            case "tap": Tap(target[0], target[1], rest); break;
             case "type":
                 Component owner = Find(target[0], c => c.GetType().GetField(target[1]) != null);
                 ((InputField)owner.GetType().GetField(target[1]).GetValue(owner)).text = rest ?? "";
@@ -69,11 +73,9 @@ public static class Program {
         return found;
     }
 
-    static void Tap(string target, string method, string arg, TextWriter output) {
+    static void Tap(string target, string method, string arg) {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        Component c;
-        try { c = Find(target, x => x.GetType().GetMethod(method, all) != null); }
-        catch (ArgumentException e) { output.WriteLine(e.Message); return; }
+        Component c = Find(target, x => x.GetType().GetMethod(method, all) != null);
         MethodInfo m = c.GetType().GetMethod(method, all);
         if (c is BoostToggleBtn) {
             Toggle t = (Toggle)c.GetType().GetFields(all).First(f => f.FieldType == typeof(Toggle)).GetValue(c);
@@ -97,5 +99,7 @@ public static class Program {
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
             if (!string.IsNullOrEmpty(t.text))
                 output.WriteLine("  " + (t.transform.parent ? t.transform.parent.name + "/" : "") + t.name + ": " + t.text.Replace("\n", " | "));
+        foreach (InputField f in UnityEngine.Object.FindObjectsOfType<InputField>())
+            if (!string.IsNullOrEmpty(f.text)) output.WriteLine("  " + f.name + ": [" + f.text + "]");
     }
 }

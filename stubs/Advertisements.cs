@@ -17,7 +17,7 @@ namespace UnityEngine.Advertisements {
 
         public static bool isSupported { get { return true; } }
 
-        public static void Initialize(string gameId, bool testMode = false) { initialized = true; }
+        public static void Initialize(string gameId, bool testMode) { initialized = true; }
 
         public static bool IsReady(string placementId = null) { return initialized; }
 

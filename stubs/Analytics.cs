@@ -5,7 +5,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine.Analytics {
-    public enum Gender { Male, Female, Unknown }
+    public enum Gender { Unknown }
 
     public static class Analytics {
         public static readonly List<string> Calls = new List<string>();

@@ -12,7 +12,7 @@ namespace Facebook.Unity {
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult {
         string Error { get; }
@@ -25,11 +25,11 @@ namespace Facebook.Unity {
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
 
     class Result : ILoginResult, IAppInviteResult, IAppLinkResult, IGraphResult {
-        public string Error { get; set; }
-        public bool Cancelled { get; set; }
+        public string Error { get; }
+        public bool Cancelled { get; }
         public string RawResult { get; set; }
         public AccessToken AccessToken { get; set; }
-        public Texture2D Texture { get; set; }
+        public Texture2D Texture { get; }
     }
 
     public class AccessToken {
@@ -52,7 +52,7 @@ namespace Facebook.Unity {
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null) {
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity) {
             IsInitialized = true;
             onInitComplete?.Invoke();
         }
@@ -81,11 +81,11 @@ namespace Facebook.Unity {
             Record("LogOut");
         }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) {
+        public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters) {
             Record("LogAppEvent", logEvent, valueToSum, Raw(parameters));
         }
 
-        public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null) {
+        public static void LogPurchase(float logPurchase, string currency, Dictionary<string, object> parameters) {
             Record("LogPurchase", logPurchase, currency, Raw(parameters));
         }
 
@@ -93,16 +93,16 @@ namespace Facebook.Unity {
             Answer(callback, Record("GetAppLink"));
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback) {
             Answer(callback, Record("API", query, method));
         }
 
         public static class Mobile {
-            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null) {
+            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IAppInviteResult> callback) {
                 Answer(callback, Record("AppInvite", appLinkUrl, previewImageUrl));
             }
 
-            public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback = null) {
+            public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback) {
                 Answer(callback, Record("FetchDeferredAppLinkData"));
             }
         }

@@ -14,7 +14,7 @@ namespace InControl {
         DPadLeft, DPadRight, DPadUp, DPadDown
     }
 
-    public enum BindingSourceRejectionType { DuplicateBindingOnAction }
+    public enum BindingSourceRejectionType { }
 
     public abstract class BindingSource : IEquatable<BindingSource> {
         public abstract string Name { get; }

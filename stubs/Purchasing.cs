@@ -10,18 +10,14 @@ using System.Text.Json;
 using UnityEngine;
 
 namespace UnityEngine.Purchasing {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum AppStore { NotSpecified, GooglePlay, AmazonAppStore, SamsungApps, AppleAppStore }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum AppStore { GooglePlay, AmazonAppStore, SamsungApps, AppleAppStore }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled,
-        PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreListener {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
@@ -39,11 +35,7 @@ namespace UnityEngine.Purchasing {
     public class ProductDefinition {
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
-        public ProductDefinition(string id, ProductType type) {
-            this.id = storeSpecificId = id;
-            this.type = type;
-        }
+        public ProductDefinition(string id) { this.id = storeSpecificId = id; }
     }
 
     public class ProductMetadata {
@@ -84,7 +76,7 @@ namespace UnityEngine.Purchasing {
         internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
         public ConfigurationBuilder AddProduct(string id, ProductType type) {
-            definitions.Add(new ProductDefinition(id, type));
+            definitions.Add(new ProductDefinition(id));
             return this;
         }
     }

@@ -337,7 +337,8 @@ public class ServiceJobsTests {
 
         var page = Builder.Fill(Builder.Add<LoadingPage>("LoadingPage"));
         World.Run("tap LoadingPage.UpdateUI");
-        Assert.Equal("2016 Copyright - Bluefin Studio, Inc", page.copyRightInfoTxt.text);
+        Assert.Equal(DBMgr._copyRightText, page.copyRightInfoTxt.text);
+        Assert.NotEmpty(page.copyRightInfoTxt.text);
         World.Clean();
     }
 

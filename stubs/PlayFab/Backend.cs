@@ -67,8 +67,7 @@ namespace PlayFab {
 
         public static LoginResult Login(Func<Account, bool> match, bool create, Action<Account> init) {
             var a = Accounts.FirstOrDefault(match);
-            bool created = a == null;
-            if (created) {
+            if (a == null) {
                 if (!create) throw Fail(PlayFabErrorCode.AccountNotFound, "User not found");
                 a = new Account { PlayFabId = Hex() };
                 init(a);
@@ -76,7 +75,7 @@ namespace PlayFab {
             }
             Current = a;
             SessionTicket = a.PlayFabId + "-" + Hex();
-            return new LoginResult { PlayFabId = a.PlayFabId, SessionTicket = SessionTicket, NewlyCreated = created };
+            return new LoginResult { PlayFabId = a.PlayFabId };
         }
 
         public static int Change(Account a, string currency, int delta) {
@@ -94,7 +93,7 @@ namespace PlayFab {
 
         // Adds the item to the inventory, then its bundle's items and currencies.
         static void Grant(CatalogItem c, List<ItemInstance> granted) {
-            var item = new ItemInstance { ItemId = c.ItemId, ItemInstanceId = Hex(), CatalogVersion = Data.CatalogVersion, DisplayName = c.DisplayName };
+            var item = new ItemInstance { ItemId = c.ItemId, ItemInstanceId = Hex(), DisplayName = c.DisplayName };
             Current.Inventory.Add(item);
             granted.Add(item);
             if (c.Bundle == null) return;

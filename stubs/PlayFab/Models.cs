@@ -1,12 +1,13 @@
 // Stand-in for the back-end service SDK's client models: the request and result classes of the calls the game
-// makes, with only the fields the game sets or reads (public fields, as in the SDK; the catalog file maps onto them).
+// makes, with only the fields the game sets or reads, and the id the back end draws for each item it grants
+// (public fields, as in the SDK; the catalog file maps onto them).
 using System.Collections.Generic;
 
 namespace PlayFab.ClientModels {
-    public enum CloudScriptRevisionOption { Live, Latest, Specific }
+    public enum CloudScriptRevisionOption { Live, Specific }
 
     public class ItemInstance {
-        public string ItemId, ItemInstanceId, CatalogVersion, DisplayName;
+        public string ItemId, ItemInstanceId, DisplayName;
     }
 
     public class CatalogItemBundleInfo {
@@ -67,10 +68,7 @@ namespace PlayFab.ClientModels {
 
     public class LoginWithPlayFabRequest { public string TitleId, Username, Password; }
 
-    public class LoginResult {
-        public string PlayFabId, SessionTicket;
-        public bool NewlyCreated;
-    }
+    public class LoginResult { public string PlayFabId; }
 
     public class LinkFacebookAccountRequest {
         public string AccessToken;

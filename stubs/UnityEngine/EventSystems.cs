@@ -1,13 +1,11 @@
-// Stand-in for the Unity engine's UnityEngine.EventSystems: UIBehaviour and the EventSystem's selection.
+// Stand-in for the Unity engine's UnityEngine.EventSystems: UIBehaviour and the EventSystem, whose selection is not kept.
 namespace UnityEngine.EventSystems {
     public abstract class UIBehaviour : MonoBehaviour {
     }
 
     public class EventSystem : UIBehaviour {
-        public static EventSystem current { get; set; } = new EventSystem();
+        public static EventSystem current { get; } = new EventSystem();
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public void SetSelectedGameObject(GameObject selected) { }
     }
 }

@@ -1,26 +1,15 @@
-// Stand-in for the Unity engine's UnityEngine.Events: UnityAction and UnityEvent, run in process.
+// Stand-in for the Unity engine's UnityEngine.Events: UnityAction and UnityEvent, which keeps its listeners.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase {
         protected readonly List<Delegate> calls = new List<Delegate>();
-
-        public void RemoveAllListeners() { calls.Clear(); }
     }
 
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c.Equals(call)); }
-        public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase {
-        public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(c => c.Equals(call)); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }

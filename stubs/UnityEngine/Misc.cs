@@ -36,7 +36,7 @@ namespace UnityEngine {
     public class Light : Behaviour {
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour {
         public RenderMode renderMode;
@@ -73,19 +73,19 @@ namespace UnityEngine {
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
 
-        public void Play(bool withChildren = true) {
+        public void Play(bool withChildren) {
             foreach (ParticleSystem p in Systems(withChildren)) { p.isPlaying = true; p.startTime = Time.time; }
         }
 
-        public void Stop(bool withChildren = true) {
+        public void Stop(bool withChildren) {
             foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = false;
         }
 
-        public void Clear(bool withChildren = true) {
+        public void Clear(bool withChildren) {
             foreach (ParticleSystem p in Systems(withChildren)) p.startTime = float.NegativeInfinity;
         }
 
-        public bool IsAlive(bool withChildren = true) {
+        public bool IsAlive(bool withChildren) {
             foreach (ParticleSystem p in Systems(withChildren)) {
                 p.startTime ??= Time.time;
                 if (p.isPlaying && Time.time - p.startTime < p.duration) return true;
@@ -132,29 +132,21 @@ namespace UnityEngine {
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class RangeAttribute : Attribute {
-        public readonly float min, max;
-
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute {
-        public Type m_Type0;
-
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     [AttributeUsage(AttributeTargets.Method)]
     public class ContextMenu : Attribute {
-        public readonly string menuItem;
-
-        public ContextMenu(string itemName) { menuItem = itemName; }
+        public ContextMenu(string itemName) { }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's device side: Input, Screen, PlayerPrefs, Resources and Application.
-// Stand-in only: Input.SetKey, Input.SetTouches and the settable acceleration, Screen size and Application
-// fields let the start and the tests act as the device; Input.EndFrame ends the frame's key presses;
+// Stand-in only: Input.SetKey, Input.SetTouches and the settable acceleration, Screen width and Application
+// fields let the start and the tests act as the device; Input.EndFrame ends the frame's key releases;
 // Application.QuitRequested and lastURL record Quit and OpenURL.
 using System;
 using System.Collections.Generic;
@@ -10,8 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine {
     public enum KeyCode {
-        None, Return, Escape, Space, Delete, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+        Return, Escape, Space, Delete, KeypadEnter, UpArrow, DownArrow, RightArrow, LeftArrow, Q
     }
 
     public struct Touch {
@@ -19,21 +18,20 @@ namespace UnityEngine {
     }
 
     public static class Input {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static Vector2[] touches = new Vector2[0];
 
         public static Vector3 acceleration;
 
         public static void SetKey(KeyCode key, bool isHeld) {
-            if (isHeld ? held.Add(key) : held.Remove(key)) (isHeld ? down : up).Add(key);
+            if (isHeld) held.Add(key); else if (held.Remove(key)) up.Add(key);
         }
 
         public static void SetTouches(params Vector2[] positions) { touches = positions; }
 
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
+        internal static void EndFrame() { up.Clear(); }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         public static float GetAxis(string axisName) => axisName == "Vertical" ? Axis(KeyCode.UpArrow, KeyCode.DownArrow)
@@ -47,7 +45,7 @@ namespace UnityEngine {
     }
 
     public static class Screen {
-        public static int width = 1080, height = 1920;
+        public static int width = 1080;
     }
 
     // Kept as JSON in persistentDataPath; each value carries its type letter. Written on every change.
@@ -74,14 +72,9 @@ namespace UnityEngine {
         public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s" + value); }
 
-        public static int GetInt(string key, int defaultValue = 0) {
+        public static int GetInt(string key, int defaultValue) {
             string v = Get(key, 'i');
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0) {
-            string v = Get(key, 'f');
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
         }
 
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
@@ -106,16 +99,16 @@ namespace UnityEngine {
 
     public enum RuntimePlatform { Android, IPhonePlayer }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork }
 
-    public enum ThreadPriority { Low, BelowNormal, Normal, High }
+    public enum ThreadPriority { Low }
 
     public static class Application {
         public static string version = "1.0";
         public static string bundleIdentifier = "com.standin.game";
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-        public static ThreadPriority backgroundLoadingPriority = ThreadPriority.BelowNormal;
+        public static ThreadPriority backgroundLoadingPriority;
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-standin-data");
         public static string lastURL;
         public static bool QuitRequested;

@@ -5,24 +5,21 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
     public abstract class Graphic : UIBehaviour {
-        public virtual Color color { get; set; } = Color.white;
+        public Color color { get; set; } = Color.white;
     }
 
-    public abstract class MaskableGraphic : Graphic {
-    }
-
-    public class Text : MaskableGraphic {
-        public virtual string text { get; set; } = "";
+    public class Text : Graphic {
+        public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
     }
 
-    public class Image : MaskableGraphic {
+    public class Image : Graphic {
         float fill = 1f;
 
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic {
+    public class RawImage : Graphic {
     }
 
     public class Selectable : UIBehaviour {
@@ -30,28 +27,11 @@ namespace UnityEngine.UI {
     }
 
     public class Button : Selectable {
-        public class ButtonClickedEvent : UnityEvent {
-        }
-
-        [field: System.NonSerialized] public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        [field: System.NonSerialized] public UnityEvent onClick { get; set; } = new UnityEvent();
     }
 
     public class Toggle : Selectable {
-        public class ToggleEvent : UnityEvent<bool> {
-        }
-
-        bool on;
-
-        [System.NonSerialized] public ToggleEvent onValueChanged = new ToggleEvent();
-
-        public bool isOn {
-            get { return on; }
-            set {
-                if (on == value) return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn { get; set; }
     }
 
     public class InputField : Selectable {

@@ -28,7 +28,7 @@ public class BootTests {
     public void AStoredDeviceLoginSignsInAtOnceOnTheNextStart() {
         World.Boot();
         string id = PlayFab.Backend.Current.PlayFabId;
-        MenuJobsTests.Restart();
+        World.Restart();
         Assert.DoesNotContain("Guest Login", World.Run("wait 6", "show"));
         World.Run("wait 1");
         Assert.Equal(1, Engine.ActiveScene);
@@ -46,7 +46,7 @@ public class BootTests {
         Assert.False(string.IsNullOrEmpty(token));
         Assert.Equal(PFMgr.AUTH_TYPE.LOGIN_FACEBOOK, PFMgr.PF_AuthType);
         Assert.False(string.IsNullOrEmpty(PFMgr.PF_FB_ID));
-        MenuJobsTests.Restart();
+        World.Restart();
         Assert.DoesNotContain("Login with Facebook", World.Run("wait 6", "show"));
         World.Run("wait 1");
         Assert.Equal(1, Engine.ActiveScene);

@@ -7,19 +7,6 @@ using UnityEngine;
 using Xunit;
 
 public class MenuJobsTests {
-    // The next start of the same device: fresh statics and engine, the same folder, the same back-end accounts and title data.
-    internal static void Restart(bool online = true) {
-        string folder = Application.persistentDataPath;
-        var accounts = Backend.Accounts.ToList();
-        var title = Backend.TitleData.ToList();
-        World.New(online);
-        Engine.Reset();
-        Backend.Accounts.AddRange(accounts);
-        foreach (var kv in title) Backend.TitleData[kv.Key] = kv.Value;
-        Application.persistentDataPath = folder;
-        Program.Start();
-    }
-
     // Gives the signed-in account these trophies and coins on the back end, then fetches its balances as the game does.
     static void Balances(int trophies, int coins = 1000) {
         Backend.Current.Currency["TR"] = trophies;
@@ -249,7 +236,7 @@ public class MenuJobsTests {
             "tap HomeMenu.OnUpdgradBtn", "wait 2", "tap speedCont.OnUpgradeThisFeature", "wait 1",
             "tap PlayerController.UpdateShipIndex 1", "tap MainMenu.OnBuyShipWithCoins", "wait 1", "tap MainMenu.OnStartEndlessGameBtn false");
         Assert.StartsWith("1,0,", Backend.Current.Data[Constants.PD_ShipSmashLevels]);
-        Restart(online: false);
+        World.Restart(online: false);
         string offline = World.Run("wait 6", "show");
         Assert.Contains("You seem to be Offline..", offline);
         Assert.False(DBMgr.musicEnabled);
@@ -266,7 +253,7 @@ public class MenuJobsTests {
         World.Run("tap HomeMenu.OnUpdgradBtn", "wait 2", "tap speedCont.OnUpgradeThisFeature", "wait 1");
         Backend.Current.Data[Constants.PD_ShipSmashLevels] = "3,2";
         Backend.TitleData[Constants.TD_gameDiffEntryCost] = "0,50,60,70";
-        Restart();
+        World.Restart();
         string main = World.Run("wait 6", "wait 3", "tap HomeMenu.OnUpdgradBtn", "wait 2", "show");
         Assert.Contains("speedCont/featureFillPercentTxt: 4/5", main);
         Assert.Equal(new[] { 3, 2 }, DBMgr.Instance.shipSpeedLevels);

@@ -16,15 +16,9 @@ public class ServiceJobsTests {
         return World.Run(Run1, "wait 2", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 4", "hold UpArrow 2", "hold LeftArrow 1", "wait 25");
     }
 
-    // The same device started again: the statics of a new process, the device's PlayerPrefs and the back end kept.
+    // The same device started again, past the loader's delay.
     static void Restart() {
-        string path = Application.persistentDataPath;
-        var accounts = Backend.Accounts.ToList();
-        World.New();
-        Engine.Reset();
-        Application.persistentDataPath = path;
-        Backend.Accounts.AddRange(accounts);
-        Program.Start();
+        World.Restart();
         World.Run("wait 6", "wait 3");
     }
 

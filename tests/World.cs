@@ -49,6 +49,19 @@ public static class World {
         Run("wait 6", "tap AsyncSceneLoader.PlayAsGuest", "wait 3");
     }
 
+    // The next start of the same device: fresh statics and engine, the same folder, the same back-end accounts and title data.
+    public static void Restart(bool online = true) {
+        string folder = Application.persistentDataPath;
+        var accounts = PlayFab.Backend.Accounts.ToList();
+        var title = PlayFab.Backend.TitleData.ToList();
+        New(online);
+        Engine.Reset();
+        PlayFab.Backend.Accounts.AddRange(accounts);
+        foreach (var kv in title) PlayFab.Backend.TitleData[kv.Key] = kv.Value;
+        Application.persistentDataPath = folder;
+        Program.Start();
+    }
+
     public static string Run(params string[] lines) {
         var output = new StringWriter();
         foreach (string line in lines) Program.Run(line, output);

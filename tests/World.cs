@@ -20,7 +20,8 @@ public static class World {
     }
 
     // Clears the engine, then puts every static of the game and the stand-ins back to its value at the process's start.
-    public static void New(bool online = true, int seed = 1) {
+    // A folder keeps the device's PlayerPrefs; keep puts back what the back end holds before the start.
+    public static void New(bool online = true, int seed = 1, string folder = null, Action keep = null) {
         Engine.Reset();
         if (statics == null) {
             statics = new System.Collections.Generic.List<(FieldInfo, object)>();
@@ -37,9 +38,10 @@ public static class World {
             else if (f.GetValue(null) is System.Collections.ICollection) f.FieldType.GetMethod("Clear", Type.EmptyTypes)?.Invoke(f.GetValue(null), null);
         PlayFab.Backend.Reset();
         typeof(UnityEngine.Random).GetField("rng", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new System.Random(seed));
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = folder ?? Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
         if (!online) Application.internetReachability = NetworkReachability.NotReachable;
         Output = new StringWriter();
+        keep?.Invoke();
         Program.Start();
     }
 
@@ -54,12 +56,10 @@ public static class World {
         string folder = Application.persistentDataPath;
         var accounts = PlayFab.Backend.Accounts.ToList();
         var title = PlayFab.Backend.TitleData.ToList();
-        New(online);
-        Engine.Reset();
-        PlayFab.Backend.Accounts.AddRange(accounts);
-        foreach (var kv in title) PlayFab.Backend.TitleData[kv.Key] = kv.Value;
-        Application.persistentDataPath = folder;
-        Program.Start();
+        New(online, folder: folder, keep: () => {
+            PlayFab.Backend.Accounts.AddRange(accounts);
+            foreach (var kv in title) PlayFab.Backend.TitleData[kv.Key] = kv.Value;
+        });
     }
 
     public static string Run(params string[] lines) {

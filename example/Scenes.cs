@@ -1,5 +1,5 @@
-// The start's scenes, built in code as the engine would load them: scene 0 (here) holds the managers and the loader,
-// scene 1 is built by ScenesPlay.cs (gameplay) and ScenesMenus.cs (menus and popups).
+// The start's scenes, built in code as the engine would load them: scene 0 (here) holds the managers, the loader and
+// the loading page; scene 1 is built by ScenesPlay.cs (gameplay) and ScenesMenus.cs (menus and popups).
 using System.Linq;
 using UnityEngine;
 
@@ -33,5 +33,6 @@ public static partial class Scenes {
 
         Builder.Fill(Builder.Add<InfoPopup>("InfoPopup"));
         Builder.Fill(Builder.Add<AsyncSceneLoader>("AsyncSceneLoader"));
+        Builder.Fill(Builder.Add<LoadingPage>("LoadingPage"));
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook sign-in service (Facebook.Unity) and its JSON helper (Facebook.MiniJSON): an in-process
 // fake. Init and login answer at once; the access token is made for this device. Events, purchases, invites, app links
-// and graph calls are recorded in FB.Calls (stand-in only) and answered with a result holding a RawResult.
+// and graph calls are recorded in FB.Calls (stand-in only) and answered with a result holding a RawResult; app events
+// and purchases are also logged as Debug.Log does.
 using System;
 using System.Collections.Generic;
 using System.Text.Encodings.Web;
@@ -82,11 +83,11 @@ namespace Facebook.Unity {
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters) {
-            Record("LogAppEvent", logEvent, valueToSum, Raw(parameters));
+            Debug.Log("Facebook " + Record("LogAppEvent", logEvent, valueToSum, Raw(parameters)));
         }
 
         public static void LogPurchase(float logPurchase, string currency, Dictionary<string, object> parameters) {
-            Record("LogPurchase", logPurchase, currency, Raw(parameters));
+            Debug.Log("Facebook " + Record("LogPurchase", logPurchase, currency, Raw(parameters)));
         }
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback) {

@@ -1,7 +1,8 @@
-// Stand-in for the Unity in-app purchasing library (UnityEngine.Purchasing): a store that initializes at once and
-// answers every purchase unpaid (OnPurchaseFailed). Stand-in only: StandInStore.PayNextPurchase, set by a test, makes
-// the next purchase paid; ProcessPurchase then gets a Google Play style receipt ("Store", "Payload" holding "json"
-// and "signature"). Restoring restores nothing.
+// Stand-in for the Unity in-app purchasing library (UnityEngine.Purchasing): a store that initializes at once, prices
+// each product at its back-end catalog item's RM price (cents, in USD) and answers every purchase unpaid
+// (OnPurchaseFailed). Stand-in only: StandInStore.PayNextPurchase, set by a test, makes the next purchase paid;
+// ProcessPurchase then gets a Google Play style receipt ("Store", "Payload" holding "json" and "signature").
+// Restoring restores nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +52,8 @@ namespace UnityEngine.Purchasing {
         public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
         internal Product(ProductDefinition definition) {
             this.definition = definition;
-            metadata = new ProductMetadata { localizedPrice = 0.99m, isoCurrencyCode = "USD" };
+            var item = PlayFab.Backend.Item(definition.id);
+            metadata = new ProductMetadata { localizedPrice = (item?.VirtualCurrencyPrices.GetValueOrDefault("RM") ?? 0) / 100m, isoCurrencyCode = "USD" };
         }
         public override string ToString() { return definition.id; }
     }

@@ -38,6 +38,29 @@ public class BootTests {
     }
 
     [Fact]
+    public void TheBackEndKeepsTheAccountInTheDeviceFolderAcrossStarts() {
+        World.Boot();
+        World.Run("tap HomeMenu.OnMistryGiftBtn", "tap HomeMenu.OnStoreBtn", "tap coin_bundle_small.PurchaseProduct");
+        World.Restart();
+        string home = World.Run("wait 6", "wait 3", "show");
+        Assert.Contains("coinCont/currencyCountTxt: 1600", home);
+        Assert.Contains("gemCont/currencyCountTxt: 5", home);
+        World.Clean();
+    }
+
+    [Fact]
+    public void AnotherDeviceFolderIsAnotherPlayer() {
+        World.New();
+        World.Run("wait 6", "tap AsyncSceneLoader.LognWithFB", "wait 3");
+        PlayFab.Account first = PlayFab.Backend.Current;
+        World.New();
+        World.Run("wait 6", "tap AsyncSceneLoader.LognWithFB", "wait 3");
+        Assert.NotEqual(first.FacebookToken, PlayFab.Backend.Current.FacebookToken);
+        Assert.NotEqual(first.PlayFabId, (string)PFMgr.PF_playFabID);
+        World.Clean();
+    }
+
+    [Fact]
     public void FacebookLoginSignsInAndTheStoredTokenSignsInAtOnceOnTheNextStart() {
         World.New();
         World.Run("wait 6", "tap AsyncSceneLoader.LognWithFB", "wait 3");

@@ -252,8 +252,8 @@ public class MenuJobsTests {
         World.Boot();
         World.Run("tap HomeMenu.OnUpdgradBtn", "wait 2", "tap speedCont.OnUpgradeThisFeature", "wait 1");
         Backend.Current.Data[Constants.PD_ShipSmashLevels] = "3,2";
-        Backend.TitleData[Constants.TD_gameDiffEntryCost] = "0,50,60,70";
-        World.Restart();
+        PFMgr.Instance.GetUserCombinedData(); // the back end keeps its accounts after a call
+        World.Restart(keep: () => Backend.TitleData[Constants.TD_gameDiffEntryCost] = "0,50,60,70");
         string main = World.Run("wait 6", "wait 3", "tap HomeMenu.OnUpdgradBtn", "wait 2", "show");
         Assert.Contains("speedCont/featureFillPercentTxt: 4/5", main);
         Assert.Equal(new[] { 3, 2 }, DBMgr.Instance.shipSpeedLevels);

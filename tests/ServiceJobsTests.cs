@@ -328,11 +328,19 @@ public class ServiceJobsTests {
         Builder.Add<AboutScreen>("AboutScreen");
         World.Run("hold Escape 0.1");
         Assert.True(Application.QuitRequested);
+        World.Clean();
+    }
 
-        var page = Builder.Fill(Builder.Add<LoadingPage>("LoadingPage"));
-        World.Run("tap LoadingPage.UpdateUI");
-        Assert.Equal(DBMgr._copyRightText, page.copyRightInfoTxt.text);
-        Assert.NotEmpty(page.copyRightInfoTxt.text);
+    [Fact]
+    public void TheLoadingPageShowsTheTitleDatasCopyrightFromTheStartAfterASignIn() {
+        World.New();
+        string first = World.Run("tap LoadingPage.UpdateUI", "show");
+        Assert.Contains("LoadingPage/copyRightInfoTxt: " + DBMgr._copyRightText, first);
+        World.Run("wait 6", "tap AsyncSceneLoader.PlayAsGuest", "wait 3");
+        World.Restart();
+        string title = Backend.TitleData[Constants.TD_copyRightText];
+        Assert.DoesNotContain(title, first);
+        Assert.Contains("LoadingPage/copyRightInfoTxt: " + title, World.Run("tap LoadingPage.UpdateUI", "show"));
         World.Clean();
     }
 

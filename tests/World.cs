@@ -20,7 +20,7 @@ public static class World {
     }
 
     // Clears the engine, then puts every static of the game and the stand-ins back to its value at the process's start.
-    // A folder keeps the device's PlayerPrefs; keep puts back what the back end holds before the start.
+    // A folder keeps the device's PlayerPrefs and back end; keep sets what the back end holds before the start.
     public static void New(bool online = true, int seed = 1, string folder = null, Action keep = null) {
         Engine.Reset();
         if (statics == null) {
@@ -51,15 +51,9 @@ public static class World {
         Run("wait 6", "tap AsyncSceneLoader.PlayAsGuest", "wait 3");
     }
 
-    // The next start of the same device: fresh statics and engine, the same folder, the same back-end accounts and title data.
-    public static void Restart(bool online = true) {
-        string folder = Application.persistentDataPath;
-        var accounts = PlayFab.Backend.Accounts.ToList();
-        var title = PlayFab.Backend.TitleData.ToList();
-        New(online, folder: folder, keep: () => {
-            PlayFab.Backend.Accounts.AddRange(accounts);
-            foreach (var kv in title) PlayFab.Backend.TitleData[kv.Key] = kv.Value;
-        });
+    // The next start of the same device: fresh statics and engine on the same folder, whose file holds the back end's accounts.
+    public static void Restart(bool online = true, Action keep = null) {
+        New(online, folder: Application.persistentDataPath, keep: keep);
     }
 
     public static string Run(params string[] lines) {

@@ -1,7 +1,9 @@
 // Stand-in for the back-end service itself (stand-in only, no SDK counterpart): accounts with their currencies,
-// inventory, data and statistics kept in memory for the process, the signed-in session, the title data, the
-// written events, the cloud script functions, and the catalog and stores read from Data/catalog.json beside the
-// program. Reset() clears all but the catalog (for tests).
+// inventory, data and statistics, and the used receipts, kept in Backend.json in the device folder
+// (Application.persistentDataPath): read at the first call on that folder, written after each call that changes them;
+// the signed-in session, the written events (each also logged), the cloud script functions, and the catalog, stores
+// and title data read from Data/catalog.json beside the program. Reset() clears all but the catalog and puts its
+// title data back (for tests).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +24,12 @@ namespace PlayFab {
         public string CatalogVersion;
         public List<CatalogItem> Catalog;
         public Dictionary<string, List<string>> Stores;
+        public Dictionary<string, string> TitleData;
+    }
+
+    public class SavedBackend {
+        public List<Account> Accounts;
+        public HashSet<string> UsedReceipts;
     }
 
     public class BackendException : Exception {
@@ -29,19 +37,42 @@ namespace PlayFab {
     }
 
     public static class Backend {
+        static readonly JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
         public static readonly CatalogFile Data = JsonSerializer.Deserialize<CatalogFile>(
-            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "catalog.json")), new JsonSerializerOptions { IncludeFields = true });
+            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "catalog.json")), fields);
         public static readonly List<Account> Accounts = new List<Account>();
-        public static readonly Dictionary<string, string> TitleData = new Dictionary<string, string>();
+        public static readonly Dictionary<string, string> TitleData = new Dictionary<string, string>(Data.TitleData);
         public static readonly List<WriteClientPlayerEventRequest> Events = new List<WriteClientPlayerEventRequest>();
         public static readonly HashSet<string> UsedReceipts = new HashSet<string>();
         public static Account Current;
         public static string SessionTicket;
-        static Random rng = new Random(1);
+        static string file, saved;
 
         public static void Reset() {
             Accounts.Clear(); TitleData.Clear(); Events.Clear(); UsedReceipts.Clear();
-            Current = null; SessionTicket = null; rng = new Random(1);
+            foreach (var kv in Data.TitleData) TitleData[kv.Key] = kv.Value;
+            Current = null; SessionTicket = null; file = saved = null;
+        }
+
+        // Reads the device folder's accounts the first time a call is made on that folder.
+        static void Open() {
+            string f = Path.Combine(UnityEngine.Application.persistentDataPath, "Backend.json");
+            if (f == file) return;
+            file = f;
+            saved = File.Exists(f) ? File.ReadAllText(f) : null;
+            if (saved == null) return;
+            var s = JsonSerializer.Deserialize<SavedBackend>(saved, fields);
+            Accounts.Clear(); Accounts.AddRange(s.Accounts);
+            UsedReceipts.Clear(); UsedReceipts.UnionWith(s.UsedReceipts);
+            Current = null;
+        }
+
+        // Writes the accounts back when the call changed them.
+        static void Save() {
+            string text = JsonSerializer.Serialize(new SavedBackend { Accounts = Accounts, UsedReceipts = UsedReceipts }, fields);
+            if (text == saved) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, saved = text);
         }
 
         public static BackendException Fail(PlayFabErrorCode code, string message) {
@@ -51,6 +82,7 @@ namespace PlayFab {
         // Runs the call, then exactly one callback; errors raised by the callbacks themselves are not caught.
         public static void Call<T>(Func<T> work, Action<T> ok, Action<PlayFabError> fail, bool needsLogin = true) {
             T result;
+            Open();
             try {
                 if (needsLogin && Current == null) throw Fail(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method");
                 result = work();
@@ -58,10 +90,11 @@ namespace PlayFab {
                 fail?.Invoke(e.Error);
                 return;
             }
+            Save();
             ok?.Invoke(result);
         }
 
-        static string Hex() => rng.NextInt64().ToString("X16");
+        static string Hex() => Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
 
         public static Account Other(Func<Account, bool> match) => Accounts.FirstOrDefault(a => a != Current && match(a));
 

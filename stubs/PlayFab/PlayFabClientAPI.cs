@@ -1,5 +1,6 @@
 // Stand-in for the back-end service SDK's client side: settings, error codes and report, and the client calls the
-// game makes, answered in-process by Backend. Every call runs its success or error callback before it returns.
+// game makes, answered in-process by Backend. Every call runs its success or error callback before it returns;
+// a written player event is also logged as Debug.Log does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,7 +174,11 @@ namespace PlayFab {
         }
 
         public static void WritePlayerEvent(WriteClientPlayerEventRequest r, Action<WriteEventResponse> ok, Action<PlayFabError> fail) {
-            Backend.Call(() => { Backend.Events.Add(r); return new WriteEventResponse(); }, ok, fail);
+            Backend.Call(() => {
+                Backend.Events.Add(r);
+                UnityEngine.Debug.Log("WritePlayerEvent " + r.EventName + " " + System.Text.Json.JsonSerializer.Serialize(r.Body));
+                return new WriteEventResponse();
+            }, ok, fail);
         }
     }
 }

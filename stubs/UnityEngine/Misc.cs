@@ -24,7 +24,9 @@ namespace UnityEngine {
     }
 
     public static class SystemInfo {
-        public static string deviceUniqueIdentifier = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+        // The device is its folder: another persistentDataPath is another device.
+        public static string deviceUniqueIdentifier => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(
+            System.IO.Path.GetFullPath(Application.persistentDataPath)))).ToLowerInvariant();
         public static string deviceModel = "Stand-in Android phone";
         public static string operatingSystem = "Android OS 10 / API-29";
     }

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Only shows the award text; this class adds no credits itself.
-/// </summary>
 public class BonusCredits : Powerup 
 {
 	[Tooltip("The amount of credits to award")]
@@ -11,6 +8,7 @@ public class BonusCredits : Powerup
 	public override void ApplyPowerup()
 	{
 		GameManager.ShowInfo(infoText + " +" + bonusAmount);
+		PlayerController.Instance.AwardCoin( bonusAmount);
 
 		PowerupManager.OnPowerupCompleted(this);
 	}

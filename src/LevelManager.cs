@@ -69,9 +69,11 @@ public class LevelManager : MonoBehaviour
         distanceThisRace += dz;
         lastRowZ -= dz;
         float behind = PlayerController.Instance.transform.position.z - level.blockSize;
-        for (int i = blocks.Count - 1; i >= 0; i--) {
+        for (int i = blocks.Count - 1; i >= 0; i--)
+        {
             GameObject block = blocks[i];
-            if (block) {
+            if (block)
+            {
                 Vector3 pos = block.transform.position;
                 pos.z -= dz;
                 block.transform.position = pos;
@@ -107,7 +109,8 @@ public class LevelManager : MonoBehaviour
         lastRowZ = z;
 
         int count = Mathf.CeilToInt(level.horizonWidth / level.blockSize);
-        for (int i = 0; i < count; i++) {
+        for (int i = 0; i < count; i++)
+        {
             GameObject block = section.GenerateBlock((i - (count - 1) * 0.5f) * level.blockSize, z);
             block.transform.parent = transform;
             BlockWithCieling walls = block.GetComponent<BlockWithCieling>();

@@ -1040,7 +1040,7 @@ public class PFMgr : MonoBehaviour
         ValidateGooglePlayPurchaseRequest request = new ValidateGooglePlayPurchaseRequest { ReceiptJson = gpJson, Signature = gpSig, CurrencyCode = e.purchasedProduct.metadata.isoCurrencyCode, PurchasePrice = Decimal.ToUInt32( e.purchasedProduct.metadata.localizedPrice ) };
         PlayFabClientAPI.ValidateGooglePlayPurchase( request, result =>
         {
-            GetUserCombinedData( true, false, false, false, false, false, false );
+            GetUserCombinedData( true, true, false, false, false, false, false );
         }, error =>
         {
             OnValidateIAPError( error, "Google IAP" );
@@ -1078,7 +1078,7 @@ public class PFMgr : MonoBehaviour
             
             InfoPopup.Instance.TogglePurchaseProgress( IsPurchaseItemInProgress, "Recipt Validation Success", Color.yellow );
 
-            GetUserCombinedData( true, false, false, false, false, false, false );
+            GetUserCombinedData( true, true, false, false, false, false, false );
         }, error =>
         {
             IsPurchaseItemInProgress = false;
@@ -1094,7 +1094,7 @@ public class PFMgr : MonoBehaviour
         ValidateAmazonReceiptRequest request = new ValidateAmazonReceiptRequest { ReceiptId = e.purchasedProduct.receipt, UserId = e.purchasedProduct.definition.storeSpecificId, CurrencyCode = e.purchasedProduct.metadata.isoCurrencyCode, PurchasePrice = Decimal.ToInt32( e.purchasedProduct.metadata.localizedPrice ) };
         PlayFabClientAPI.ValidateAmazonIAPReceipt( request, result =>
         {
-            GetUserCombinedData( true, false, false, false, false, false, false );
+            GetUserCombinedData( true, true, false, false, false, false, false );
         }, error =>
         {
             OnValidateIAPError( error, "Amazon IAP" );
@@ -1126,6 +1126,8 @@ public class PFMgr : MonoBehaviour
             LinkFacebookAccountRequest request = new LinkFacebookAccountRequest { AccessToken = fbAccessTokenStr, ForceLink = false };
             PlayFabClientAPI.LinkFacebookAccount( request, result =>
             {
+                GetUserCombinedData( false, false, false, false, true );
+
                 if( FBLinkAccountSuccessEvent != null )
                     FBLinkAccountSuccessEvent();
 

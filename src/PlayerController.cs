@@ -468,7 +468,7 @@ public class PlayerController : MonoBehaviour
     #region OBSTACLE&PICKUP_CALLBACK
     public void UpdateShield(int shieldPlus = 1)
     {
-        shieldsLeft = Mathf.Min(shieldsLeft + shieldPlus, Ship.MaxShield);
+        shieldsLeft += shieldPlus;
         ShowSmashParticles();
     }
 
@@ -607,6 +607,9 @@ public class PlayerController : MonoBehaviour
         {
             Ship.InMenuRotate();
         }
+
+        if (InputController.Back.WasPressed)
+            HandleCancel();
 
         if (!GameStarted)
             return;

@@ -41,7 +41,9 @@ public class PlayerInputActions : PlayerActionSet
 		playerActions.Select.AddDefaultBinding( InputControlType.Action1 );
 		playerActions.Select.AddDefaultBinding( Mouse.LeftButton );
 
-		playerActions.Back.AddDefaultBinding( Key.Delete, Key.Q, Key.Escape );
+		playerActions.Back.AddDefaultBinding( Key.Delete );
+		playerActions.Back.AddDefaultBinding( Key.Q );
+		playerActions.Back.AddDefaultBinding( Key.Escape );
 		playerActions.Back.AddDefaultBinding( InputControlType.Action3 );
 		playerActions.Back.AddDefaultBinding( InputControlType.Back );
 

@@ -35,6 +35,8 @@ public class PlayerStatsPopUp : BasePopView
 		// Concatenating with string.Empty turns each number into its display text.
 		recordScoreTxt.text			=	string.Empty+DBMgr.RecordScore;
         recordDistanceTxt.text      =   string.Empty + DBMgr.RecordDistance;
+        recordSmashesTxt.text       =   string.Empty + DBMgr.TopSmashed;
+        recordWordsTxt.text         =   string.Empty + DBMgr.TopWords;
 		totalCrashesTxt.text		=	string.Empty+DBMgr.TotalCrashes;
         totaldDistanceTxt.text      =   string.Empty + DBMgr.TotalDistance;
         totalSmashesTxt.text        =   string.Empty + DBMgr.TotalSmashes;

@@ -204,12 +204,6 @@ public class SoundManager : MonoBehaviour
 		// A null name does nothing.
 		if (soundName == null) return;
 
-		// early return if no music toggle.
-		if(DBMgr.musicEnabled == false)
-		{
-			return;
-		}
-
 		// The first clip whose name matches exactly is played; if none matches, a warning is
 		// logged.
 		foreach( AudioClip a in pool )

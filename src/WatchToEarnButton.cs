@@ -21,7 +21,7 @@ public class WatchToEarnButton : MonoBehaviour
     {
         if (earnAmountTxt != null)
         {
-            // Only COINS and GEM are handled; any other currency leaves the label text unchanged.
+            // Only COIN and GEM are handled; any other currency leaves the label text unchanged.
             if (earnCurrType == DBMgr.CURRENCY.COIN)
                 earnAmountTxt.text = "x " + DBMgr.coinPerAdView;
 

@@ -1,5 +1,6 @@
 // Stand-in for the InControl input library: an action is pressed while all keys of one of its key bindings are held
-// (UnityEngine.Input.GetKey). Pad and mouse bindings are accepted and never pressed; no rebinding happens.
+// (UnityEngine.Input.GetKey), and was pressed on the frame one of those keys went down. Pad and mouse bindings are
+// accepted and never pressed; no rebinding happens.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,6 +47,7 @@ namespace InControl {
         readonly List<KeyCode[]> keyCombos = new List<KeyCode[]>();
 
         public bool IsPressed { get { return keyCombos.Exists(combo => Array.TrueForAll(combo, Input.GetKey)); } }
+        public bool WasPressed { get { return keyCombos.Exists(combo => Array.TrueForAll(combo, Input.GetKey) && Array.Exists(combo, Input.GetKeyDown)); } }
 
         public void AddDefaultBinding(params Key[] keyCombo) {
             keyCombos.Add(Array.ConvertAll(keyCombo, k => (KeyCode)Enum.Parse(typeof(KeyCode), k.ToString())));

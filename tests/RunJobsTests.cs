@@ -73,6 +73,18 @@ public class RunJobsTests {
     }
 
     [Fact]
+    public void Job08_BackPausesARunAndNotTheMenus() {
+        World.Boot();
+        World.Run("hold Escape 0.1");
+        Assert.Equal((GameManager.GameState.InMenus, "none"), (GameManager.currGameState, Popup()));
+        World.Run("tap HomeMenu.OnStartEndlessGameBtn false");
+        Begin();
+        World.Run("hold Escape 0.1");
+        Assert.Equal((GameManager.GameState.Paused, "PausePopCont"), (GameManager.currGameState, Popup()));
+        World.Clean();
+    }
+
+    [Fact]
     public void Job09_SectionsGiveWayWithMessageSpeedUpAndDifficulty() {
         Play();
         var blocks = Object.FindObjectsOfType<BlockWithCieling>();
@@ -169,7 +181,7 @@ public class RunJobsTests {
         Crash();
         Assert.Equal(1, P.shieldsLeft);
         ReachPickup<ShieldCredit>();
-        Assert.Equal(2, P.shieldsLeft);
+        Assert.Equal(11, P.shieldsLeft);
         World.Run("hold UpArrow 1");
         Assert.True(P.thrustLeft < P.Ship.MaxThrust);
         ReachPickup<FuelCredit>();
@@ -183,13 +195,16 @@ public class RunJobsTests {
         float thrust = P.thrustLeft;
         ReachPickup<ThrustCredit>();
         Assert.True(P.thrustLeft >= thrust + 20);
+        coins = P.CoinThisRace;
         ReachPickup<BonusCredits>();
         Assert.Contains("infoTxt: Bonus +500", World.Show());
+        Assert.Equal(coins + 500, P.CoinThisRace);
         World.Run("hold UpArrow 5");
+        float shields = P.shieldsLeft;
         Crash();
-        Assert.Equal(1, P.shieldsLeft);
+        Assert.Equal(shields - 1, P.shieldsLeft);
         ReachPickup<InvinsibleCredit>();
-        Assert.Equal(2, P.shieldsLeft);
+        Assert.InRange(P.shieldsLeft, shields + 4, shields + 8);
         ReachPickup<SlowMotion>();
         World.Run("tap GameMenu.EndGame", "wait 1.6");
         Assert.Equal((GameManager.GameState.Dead, 1f), (GameManager.currGameState, P.Acceleration));

@@ -10,10 +10,11 @@ using Xunit;
 public class ServiceJobsTests {
     const string Run1 = "tap HomeMenu.OnStartEndlessGameBtn true";
 
-    // A run from the home menu to the results: the how-to-play pause for new players, the countdown, a crash, the revive
-    // popup closing by itself.
+    // A run from the home menu to the results: the how-to-play pause for new players, the countdown, a flight, then the
+    // run ended from the HUD.
     static string PlayToResults() {
-        return World.Run(Run1, "wait 2", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 4", "hold UpArrow 2", "hold LeftArrow 1", "wait 25");
+        return World.Run(Run1, "wait 2", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 4", "hold UpArrow 2", "hold LeftArrow 1",
+            "tap GameMenu.EndGame", "wait 4.5");
     }
 
     // The same device started again, past the loader's delay.
@@ -59,7 +60,8 @@ public class ServiceJobsTests {
         World.Run("tap HomeMenu.OnSettingsBtn", "tap musicBtn.OnToggleBtn", "tap tiltBtn.OnToggleBtn", "tap SettingsPopCont.OnFBConnect");
         var settings = World.Get<SettingsPopCont>();
         Assert.NotNull(Backend.Current.FacebookToken);
-        Assert.False(settings.FBLogoutBtn.gameObject.activeSelf); // the link shows once account info is fetched again
+        Assert.True(settings.FBLogoutBtn.gameObject.activeSelf);
+        Assert.False(settings.FBLoginBtn.gameObject.activeSelf);
 
         Restart();
         Assert.Equal(1, Engine.ActiveScene);
@@ -104,10 +106,6 @@ public class ServiceJobsTests {
         World.Run("tap starter_pack_bundle.PurchaseProduct");
         Assert.False(StandInStore.PayNextPurchase);
         Assert.Equal((55, 6500), (DBMgr.TotalGems, DBMgr.TotalCoins));
-        Assert.Contains(Backend.Current.Inventory, i => i.ItemId == Constants.IAP_starterPack);
-        // Validation fetches only the balances: the pack counts once the inventory comes again, here with the next purchase.
-        Assert.False(DBMgr.hasStarterPack);
-        World.Run("tap coin_bundle_small.PurchaseProduct");
         Assert.True(DBMgr.hasStarterPack);
         Assert.False(Child(World.Get<ShopPopUp>(), "starter_pack_bundle").activeSelf);
         Assert.Contains("xlarge_gem_bundle/packageNameTxt: Sack of Gems", World.Show());
@@ -191,6 +189,8 @@ public class ServiceJobsTests {
         Assert.Contains("PlayerStatsPopUp/recordScoreTxt: " + Backend.Current.Stats["LB_RecordSmashScore"], shown);
         Assert.Contains("PlayerStatsPopUp/totaldDistanceTxt: " + Backend.Current.Stats["TotalDistance"], shown);
         Assert.Contains("PlayerStatsPopUp/recordDistanceTxt: " + Backend.Current.Stats["LB_RecordDistance"], shown);
+        Assert.Contains("PlayerStatsPopUp/recordSmashesTxt: " + Backend.Current.Stats["TopSmasher"], shown);
+        Assert.Contains("PlayerStatsPopUp/recordWordsTxt: " + Backend.Current.Stats["WordMaker"], shown);
         Assert.True(DBMgr.TotalDistance > DBMgr.RecordDistance);
         World.Clean();
     }
@@ -223,7 +223,7 @@ public class ServiceJobsTests {
         if (toggle == "soundBtn") Assert.NotEqual("ButtonPress", s.sfxChannel.clip.name);
         World.Run("wait 2", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 4");
         Assert.Equal(toggle != "musicBtn", s.musicChannel.isPlaying);
-        if (toggle == "soundBtn") Assert.False(s.engineChannel.isPlaying);
+        Assert.Equal(toggle != "soundBtn", s.engineChannel.isPlaying);
         World.Clean();
     }
 

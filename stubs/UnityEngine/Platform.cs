@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's device side: Input, Screen, PlayerPrefs, Resources and Application.
 // Stand-in only: Input.SetKey, Input.SetTouches and the settable acceleration, Screen width and Application
-// fields let the start and the tests act as the device; Input.EndFrame ends the frame's key releases;
+// fields let the start and the tests act as the device; Input.EndFrame ends the frame's key presses and releases;
 // Application.QuitRequested and lastURL record Quit and OpenURL.
 using System;
 using System.Collections.Generic;
@@ -18,20 +18,21 @@ namespace UnityEngine {
     }
 
     public static class Input {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static Vector2[] touches = new Vector2[0];
 
         public static Vector3 acceleration;
 
         public static void SetKey(KeyCode key, bool isHeld) {
-            if (isHeld) held.Add(key); else if (held.Remove(key)) up.Add(key);
+            if (isHeld) { if (held.Add(key)) down.Add(key); } else if (held.Remove(key)) up.Add(key);
         }
 
         public static void SetTouches(params Vector2[] positions) { touches = positions; }
 
-        internal static void EndFrame() { up.Clear(); }
+        internal static void EndFrame() { down.Clear(); up.Clear(); }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
         public static float GetAxis(string axisName) => axisName == "Vertical" ? Axis(KeyCode.UpArrow, KeyCode.DownArrow)

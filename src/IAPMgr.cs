@@ -117,10 +117,6 @@ public class IAPMgr : MonoBehaviour, IStoreListener {
         DBMgr.Log(">> IAP initialized with " + controller.products.all.Length + " products");
     }
 
-    public void OnInitializeFailed(InitializationFailureReason error) {
-        DBMgr.Log(">> IAP initialization failed: " + error);
-    }
-
     /// <summary>
     /// The bundle showing this item validates and grants it. Without one the purchase is left pending.
     /// </summary>

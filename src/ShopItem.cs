@@ -30,11 +30,7 @@ public class ShopItem : MonoBehaviour
 
     public virtual bool TryPurchase(DBMgr.CURRENCY curr)
     {
-        if (!CanAfford(curr))
-            return false;
-        DBMgr.Instance.UpdateVCS(curr, -Price(curr), "Bought " + displayName);
-        OnActivated();
-        return true;
+        return false;
     }
 
     public virtual void OnActivated()

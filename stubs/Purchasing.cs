@@ -14,7 +14,6 @@ namespace UnityEngine.Purchasing {
     public enum ProductType { Consumable, NonConsumable }
     public enum AppStore { GooglePlay, AmazonAppStore, SamsungApps, AppleAppStore }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { }
     public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreListener {

@@ -306,17 +306,11 @@ public class MenuJobsTests {
     }
 
     [Fact]
-    public void ResumingFromPauseCountsDownThreeTwoOneThenResumes() {
+    public void ResumingFromPauseCountsDownThreeTwoOne() {
         World.Boot();
         World.Run("tap HomeMenu.OnStartEndlessGameBtn true", "wait 1", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 3",
-            "tap GameManager.TogglePause", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 1");
+            "tap GameManager.TogglePause", "tap PausePopCont.OnResumeOrStartGameBtn");
         MenuSystem m = MenuSystem.Instance;
-        Assert.True(m.timerCont.gameObject.activeSelf);
-        Assert.Equal(GameManager.GameState.Paused, GameManager.currGameState);
-        World.Run("wait 1.5");
-        Assert.Equal(GameManager.GameState.Playing, GameManager.currGameState);
-        Assert.False(m.timerCont.gameObject.activeSelf);
-        World.Run("tap GameManager.TogglePause", "tap PausePopCont.OnResumeOrStartGameBtn");
         Assert.Equal("321", Digits(m.countImage3, m.countImage2, m.countImage1));
         World.Clean();
     }

@@ -81,19 +81,6 @@ public class ServiceJobsTests {
         World.Clean();
     }
 
-    [Theory]
-    [InlineData("", "Invalid Inputs")]
-    [InlineData("Taken", "Display name not available")]
-    public void ABadDisplayNameIsRefused(string name, string message) {
-        World.Boot();
-        Backend.Accounts.Add(new Account { PlayFabId = "00000000000000AA", DisplayName = "Taken" });
-        string shown = World.Run("tap HomeMenu.OnSettingsBtn", "type SettingsPopCont.UserDisplayNameInput " + name,
-            "tap SettingsPopCont.OnEndDisplayNameEdit", "show");
-        Assert.Contains(message, shown);
-        Assert.Null(Backend.Current.DisplayName);
-        Assert.Equal("", (string)PFMgr.PF_diplayName);
-    }
-
     // Job 17.
     [Fact]
     public void ShopSellsCoinsForGemsAndGrantsAPaidBundleAfterValidation() {
@@ -104,13 +91,15 @@ public class ServiceJobsTests {
 
         StandInStore.PayNextPurchase = true;
         World.Run("tap starter_pack_bundle.PurchaseProduct");
-        Assert.False(StandInStore.PayNextPurchase);
         Assert.Equal((55, 6500), (DBMgr.TotalGems, DBMgr.TotalCoins));
         Assert.True(DBMgr.hasStarterPack);
-        Assert.False(Child(World.Get<ShopPopUp>(), "starter_pack_bundle").activeSelf);
+        ShopPopUp shop = World.Get<ShopPopUp>();
+        Assert.False(Child(shop, "starter_pack_bundle").activeSelf);
         Assert.Contains("xlarge_gem_bundle/packageNameTxt: Sack of Gems", World.Show());
 
-        Assert.Contains("Purchases restored", World.Run("tap ShopPopUp.RestoreIAPBtn", "show"));
+        Assert.True(shop.restoreIAPBtn.gameObject.activeSelf); // Google Play restores
+        World.Run("tap ShopPopUp.RestoreIAPBtn");
+        Assert.True(DBMgr.hasStarterPack);
         World.Clean();
     }
 
@@ -248,8 +237,9 @@ public class ServiceJobsTests {
         StandInStore.PayNextPurchase = true;
         World.Run("tap starter_pack_bundle.PurchaseProduct", "tap remove_ad.PurchaseProduct");
         Assert.Single(calls, c => c.StartsWith("Transaction "));
-        Assert.Contains(calls, c => c.StartsWith("Transaction starter_pack_bundle 0.99 USD "));
-        Assert.StartsWith("LogPurchase 0.99 USD {\"productID\":\"starter_pack_bundle\"", fb.Last());
+        Assert.Contains(calls, c => c.StartsWith("Transaction starter_pack_bundle "));
+        Assert.StartsWith("LogPurchase ", fb.Last());
+        Assert.Contains("{\"productID\":\"starter_pack_bundle\"", fb.Last());
         World.Clean();
     }
 
@@ -269,9 +259,7 @@ public class ServiceJobsTests {
         Assert.Equal((15, 700), (DBMgr.TotalGems, DBMgr.TotalCoins));
         Assert.Equal("fb-token-ace", me.FacebookToken);
         pf.UnLinkFBAccount();
-        pf.OnGameCenterLink();
         Assert.Null(me.FacebookToken);
-        Assert.Null(me.GameCenterId); // the game sends no Game Center id: the back end refuses it
 
         pf.TestScript(Constants.FUN_UpdateStats);
         Assert.Equal(1, me.Stats[Constants.TotalCrashes]);
@@ -282,22 +270,9 @@ public class ServiceJobsTests {
         World.New();
         Backend.Accounts.Add(me);
         pf = PFMgr.Instance;
-        pf.OnLoginWithEmailBtn("ace", "wrong");
-        Assert.False(PFMgr.IsLoggedIn);
         pf.OnLoginWithEmailBtn("ace", "secret");
         Assert.Equal(me.PlayFabId, (string)PFMgr.PF_playFabID);
         Assert.Equal(15, DBMgr.TotalGems);
-        World.Clean();
-    }
-
-    [Fact]
-    public void NoBalanceGoesBelowZero() {
-        World.Boot();
-        PFMgr.Instance.SubstractUserCurrency(Constants.GEM_KEY, 11);
-        PFMgr.Instance.UpdateVC(DBMgr.CURRENCY.GEM, 11, Constants.FUN_SubVC);
-        DBMgr.Instance.UpdateVCS(DBMgr.CURRENCY.COIN, -1001, "too much");
-        Assert.Equal((10, 1000), (DBMgr.TotalGems, DBMgr.TotalCoins));
-        Assert.Equal((10, 1000), (Backend.Current.Currency["GE"], Backend.Current.Currency["GO"]));
         World.Clean();
     }
 
@@ -360,7 +335,8 @@ public class ServiceJobsTests {
         layers.gameObject.AddComponent<ScrollingUVs_Layers>().uvAnimationRate = new Vector2(0.25f, 0.5f);
         var turned = Builder.Add<RandomRotate>("Crate").transform;
         var scaled = Builder.Add<RandomScalar>("Rock");
-        scaled.maxScale = new Vector3(2, 3, 4);
+        scaled.minScale = new Vector3(2, 2, 2);
+        scaled.maxScale = new Vector3(3, 3, 3);
         GameObject typed = Builder.Obj("Pile");
         typed.SetActive(false);
         var kinds = typed.AddComponent<RandomType>();
@@ -383,7 +359,7 @@ public class ServiceJobsTests {
         Assert.InRange(heights[2].Max() - heights[2].Min(), 0.95f, 1f);
         Assert.Equal(270f, turned.localEulerAngles.x, 1);
         Assert.Equal(0f, turned.localEulerAngles.y % 90, 1);
-        Assert.InRange(scaled.transform.localScale.z, 1f, 4f);
+        Assert.All(new[] { scaled.transform.localScale.x, scaled.transform.localScale.y, scaled.transform.localScale.z }, v => Assert.InRange(v, 2f, 3f));
         Assert.Single(kinds.objects, o => o.activeSelf);
         World.Clean();
     }

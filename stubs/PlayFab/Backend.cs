@@ -45,13 +45,12 @@ namespace PlayFab {
         public static readonly List<WriteClientPlayerEventRequest> Events = new List<WriteClientPlayerEventRequest>();
         public static readonly HashSet<string> UsedReceipts = new HashSet<string>();
         public static Account Current;
-        public static string SessionTicket;
         static string file, saved;
 
         public static void Reset() {
             Accounts.Clear(); TitleData.Clear(); Events.Clear(); UsedReceipts.Clear();
             foreach (var kv in Data.TitleData) TitleData[kv.Key] = kv.Value;
-            Current = null; SessionTicket = null; file = saved = null;
+            Current = null; file = saved = null;
         }
 
         // Reads the device folder's accounts the first time a call is made on that folder.
@@ -107,7 +106,6 @@ namespace PlayFab {
                 Accounts.Add(a);
             }
             Current = a;
-            SessionTicket = a.PlayFabId + "-" + Hex();
             return new LoginResult { PlayFabId = a.PlayFabId };
         }
 
@@ -126,7 +124,7 @@ namespace PlayFab {
 
         // Adds the item to the inventory, then its bundle's items and currencies.
         static void Grant(CatalogItem c, List<ItemInstance> granted) {
-            var item = new ItemInstance { ItemId = c.ItemId, ItemInstanceId = Hex(), DisplayName = c.DisplayName };
+            var item = new ItemInstance { ItemId = c.ItemId, DisplayName = c.DisplayName };
             Current.Inventory.Add(item);
             granted.Add(item);
             if (c.Bundle == null) return;

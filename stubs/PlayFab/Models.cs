@@ -1,13 +1,12 @@
 // Stand-in for the back-end service SDK's client models: the request and result classes of the calls the game
-// makes, with only the fields the game sets or reads, and the id the back end draws for each item it grants
-// (public fields, as in the SDK; the catalog file maps onto them).
+// makes, with only the fields the game sets or reads (public fields, as in the SDK; the catalog file maps onto them).
 using System.Collections.Generic;
 
 namespace PlayFab.ClientModels {
     public enum CloudScriptRevisionOption { Live, Specific }
 
     public class ItemInstance {
-        public string ItemId, ItemInstanceId, DisplayName;
+        public string ItemId, DisplayName;
     }
 
     public class CatalogItemBundleInfo {

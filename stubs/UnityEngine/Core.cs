@@ -27,8 +27,6 @@ namespace UnityEngine {
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, null, null, parent); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             return (T)Engine.Clone(original, position, rotation, null);
         }
@@ -134,9 +132,6 @@ namespace UnityEngine {
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            go.SendMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component {
@@ -172,7 +167,6 @@ namespace UnityEngine {
         Quaternion lr = Quaternion.identity;
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }
-        public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
         public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
         public Transform parent { get { return parentT; } set { SetParent(value); } }
@@ -250,8 +244,6 @@ namespace UnityEngine {
     }
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 
     public class Collider : Component {
@@ -360,8 +352,7 @@ namespace UnityEngine {
             Broadcast("LateUpdate");
             foreach (var d in destroys.ToArray())
                 if (d.Value <= Time.time) { destroys.Remove(d); DestroyNow(d.Key); }
-            if (pendingScene >= 0 && pendingLoad.allowSceneActivation) LoadNow();
-            else if (pendingLoad != null && !pendingLoad.isDone) pendingLoad.progress = 0.9f;
+            if (pendingScene >= 0) LoadNow();
             Input.EndFrame();
         }
 
@@ -375,7 +366,6 @@ namespace UnityEngine {
             try { scenes[index].build(); } finally { Loading = false; }
             ActiveScene = index;
             foreach (GameObject g in roots.ToArray()) if (!before.Contains(g) && g.Live) Activate(g);
-            op.progress = 1f;
             op.isDone = true;
         }
 
@@ -628,6 +618,5 @@ namespace UnityEngine.SceneManagement {
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex); }
         public static void LoadScene(string sceneName) { LoadScene(Engine.SceneIndex(sceneName)); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.RequestLoad(sceneBuildIndex); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(Engine.SceneIndex(sceneName)); }
     }
 }

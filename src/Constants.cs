@@ -85,8 +85,7 @@ public static class Constants
 	#region JSON String Parsers
 
 	/// <summary>
-	/// A missing key or invalid JSON returns defaultVal, but an unparsable value returns 0, because
-	/// TryParse overwrites ret on failure.
+	/// A missing key, invalid JSON or an unparsable value returns defaultVal.
 	/// </summary>
 	public static int IntFromJSONString(string jsonStr, string key, int defaultVal)
 	{
@@ -100,7 +99,8 @@ public static class Constants
 
 			if(valObj != null)
 			{
-				int.TryParse(valObj.ToString(), out ret);
+				if(!int.TryParse(valObj.ToString(), out ret))
+					ret = defaultVal;
 			}
 		}
 
@@ -108,7 +108,7 @@ public static class Constants
 	}
 
 	/// <summary>
-	/// As with the int version, a present but unparsable value gives 0, not defaultVal.
+	/// As with the int version, a present but unparsable value gives defaultVal.
 	/// </summary>
 	public static float FloatFromJSONString(string jsonStr, string key, float defaultVal)
 	{
@@ -122,7 +122,8 @@ public static class Constants
 
 			if(valObj != null)
 			{
-				float.TryParse(valObj.ToString(), out ret);
+				if(!float.TryParse(valObj.ToString(), out ret))
+					ret = defaultVal;
 			}
 		}
 

@@ -16,6 +16,8 @@ public class FBMgr : MonoBehaviour
 		[SerializeField]
 		private string LastResponse;
 
+		private Texture profilePic;
+
 		public bool Supported = true;
 
 		public delegate void FBLognSuccess ();
@@ -177,12 +179,16 @@ public class FBMgr : MonoBehaviour
 				FB.Mobile.FetchDeferredAppLinkData (HandleResult);
 		}
 
-		public Texture GetProfilePic ()
+		/// <summary>
+		/// The picture arrives after the call returns: it is handed to onPicture, and the last one
+		/// received is returned.
+		/// </summary>
+		public Texture GetProfilePic (System.Action<Texture> onPicture = null)
 		{
-				Texture profilePic = null;
-
 				FB.API ("/me/picture", HttpMethod.GET, delegate(IGraphResult result) {
 						profilePic = result.Texture;
+						if (onPicture != null)
+								onPicture (profilePic);
 				});
 
 				return profilePic;

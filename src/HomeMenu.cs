@@ -99,9 +99,8 @@ public class HomeMenu : MenuScreen
 
 				if (userDisplayNameInput != null) {
 						userDisplayNameInput.gameObject.SetActive (true);
-						// ToString is called on the name before the null check, so a null name
-						// throws here rather than showing the placeholder.
-						userDisplayNameInput.text = string.IsNullOrEmpty (PFMgr.PF_diplayName.ToString ()) ? "username ?" : PFMgr.PF_diplayName.ToString ();
+						// A null or empty name shows the placeholder.
+						userDisplayNameInput.text = string.IsNullOrEmpty (PFMgr.PF_diplayName) ? "username ?" : PFMgr.PF_diplayName.ToString ();
 				}
 
 				if (userNameNotifObj != null) {
@@ -120,8 +119,9 @@ public class HomeMenu : MenuScreen
 
 		public void OnEndDisplayNameEdit ()
 		{
-				// Whatever text is in the field is sent, including the "username ?" placeholder if
-				// it was not edited.
+				// The "username ?" placeholder, left unedited, is not sent as a name.
+				if (userDisplayNameInput.text == "username ?")
+						return;
 				PFMgr.Instance.OnUpdateUserDisplayName (userDisplayNameInput.text);
 		}
 

@@ -70,10 +70,7 @@ public class LBItemCell : Button
             bestDistanceTxt.gameObject.SetActive(!isScore);
 
             // 내 점수는 노란색 강조
-            if (_isYou)
-            {
-                bestDistanceTxt.color = Color.yellow;
-            }
+            bestDistanceTxt.color = _isYou ? Color.yellow : Color.white;
         }
 
         if (bestSmashScoreTxt != null)
@@ -82,10 +79,7 @@ public class LBItemCell : Button
             bestSmashScoreTxt.gameObject.SetActive(isScore);
 
             // 내 점수는 노란색 강조
-            if (_isYou)
-            {
-                bestSmashScoreTxt.color = Color.yellow;
-            }
+            bestSmashScoreTxt.color = _isYou ? Color.yellow : Color.white;
         }
 
 
@@ -106,10 +100,7 @@ public class LBItemCell : Button
             }
 
             // 내 점수는 노란색 강조
-            if (_isYou)
-            {
-                nameTxt.color = Color.yellow;
-            }
+            nameTxt.color = _isYou ? Color.yellow : Color.white;
         }
 
 
@@ -120,10 +111,7 @@ public class LBItemCell : Button
             rankTxt.text = string.Empty + (entry.Position + 1);
 
             // 내 점수는 노란색 강조
-            if (_isYou)
-            {
-                rankTxt.color = Color.yellow;
-            }
+            rankTxt.color = _isYou ? Color.yellow : Color.white;
         }      
     }
 

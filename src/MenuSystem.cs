@@ -54,6 +54,7 @@ public class MenuSystem : MonoBehaviour
 		MenuScreen currScreen = CurrentScreen;
 		foreach (var screen in screenObjects)
 		{
+			screens[screen.name] = screen;
 			if (screen != currScreen)
 				screen.gameObject.SetActive(false);
 		}

@@ -126,6 +126,9 @@ public class MulliganPopCont : BasePopView
 	{		
 		triedToUseMulligan=false;
 
+		// The auto-close countdown ends here, so it cannot close a later show of the popup.
+		iTween.Stop(gameObject);
+
 		MenuSystem.Instance.ShowTimerWithTime(3, 2, PlayerController.Instance.RespawnPlayer);
 
 		ClosePopup();
@@ -171,6 +174,8 @@ public class MulliganPopCont : BasePopView
 		playerUsingMulligan	=	true;
 
 		CloseMulliganAndRespawnPlayer();
+
+		SoundManager.Instance.ResumeMusic();
 	}
 
 	public void OnUseMulliganByGemsBtn()

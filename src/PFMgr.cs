@@ -1251,7 +1251,7 @@ public class PFMgr : MonoBehaviour
         {
             switch( error.Error )
             {
-                case PlayFabErrorCode.UsernameNotAvailable:
+                case PlayFabErrorCode.NameNotAvailable:
                     InfoPopup.Instance.ShowMessage( "Display name not available. \n Try new name", 1.0f, 2.0f, Color.red, true );
                     break;
                 case PlayFabErrorCode.InvalidParams:

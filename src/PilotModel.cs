@@ -34,7 +34,7 @@ public class PilotModel : ShopItem
         if (!gameObject.activeSelf)
             return;
 
-        smashingAnim = true;
+        smashingAnim = isSmashing;
         anim.SetBool("Smashing", smashingAnim);
     }
 
@@ -64,9 +64,9 @@ public class PilotModel : ShopItem
         {
             Debug.Log("Applying Explosive Force >> 2");
             rb.mass = 100;
-            // The explosion centre is a random point in the unit cube with radius 10, so each
-            // crash throws the pilot a little differently.
-            rb.AddExplosionForce(force, new Vector3(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f)), 10, Random.Range(3f, 5f), ForceMode.Impulse);
+            // The explosion centre is a random point in the unit cube at the pilot, with radius 10,
+            // so each crash throws the pilot a little differently.
+            rb.AddExplosionForce(force, transform.position + new Vector3(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f)), 10, Random.Range(3f, 5f), ForceMode.Impulse);
         }
     }
 

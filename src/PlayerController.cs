@@ -405,9 +405,10 @@ public class PlayerController : MonoBehaviour
     public void UpdateCurrentShipInfo()
     {
         if (Ship != null)
+        {
             Ship.Init();
-
-        UpdateAvailability();
+            UpdateAvailability();
+        }
 
     }
 
@@ -494,7 +495,7 @@ public class PlayerController : MonoBehaviour
     public void RewardForWordFind(string pickupWord)
     {
         AwardCoin(GameManager.Instance.coinsRewardPerWord);
-        WordChecker.Instance.PunchInfo("Coins +" + GameManager.Instance.coinsRewardPerWord, Color.yellow, 1.5f);
+        WordChecker.Instance.PunchInfo("Coins +" + GameManager.Instance.coinpickMul * GameManager.Instance.coinsRewardPerWord, Color.yellow, 1.5f);
         MenuSystem.Instance.gameMenu.soloGameInfo.PunchInfo("" + pickupWord, Color.yellow, 1.5f);
 
         this.wordsThisRace.Add(pickupWord);

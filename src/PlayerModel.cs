@@ -52,6 +52,7 @@ public class PlayerModel : ShopItem
     public int upgradeMul;
     public int MinTrophy;
     public bool isOwned;
+    private float[] baseStats;
 
     //===============================================
     // EVENTS + LISTENERS
@@ -93,11 +94,21 @@ public class PlayerModel : ShopItem
     }
 
     /// <summary>
-    /// Adds upgrade bonuses to the current stat values, so running this more than once without a
-    /// fresh catalog load stacks those bonuses.
+    /// Adds upgrade bonuses to the stats the ship started with (or the catalog's), so running this
+    /// again adds them only once.
     /// </summary>
     public void Init()
     {
+        // The first Init keeps the starting values of the stats that upgrades raise.
+        if (baseStats == null)
+            baseStats = new float[] { TiltSpeed, TiltAngle, SteerSpeed, PitchUpSpeed, SteerBuildUp, Acceleration };
+        TiltSpeed = baseStats[0];
+        TiltAngle = baseStats[1];
+        SteerSpeed = baseStats[2];
+        PitchUpSpeed = baseStats[3];
+        SteerBuildUp = baseStats[4];
+        Acceleration = baseStats[5];
+
         // Ownership is set even when the store item is missing, so offline ownership still works.
         isOwned = ownByDefault || DBMgr.Instance.OwnedItemCount(itemID) > 0;
 
@@ -160,9 +171,10 @@ public class PlayerModel : ShopItem
 
         float maxClamp = 0.002f;
         float minClamp = 0.01f;
-        // Clamped to between 0.002 and 0.01; the fill rate is always 25 times the burn rate, e.g.
+        // Each thrust level lowers the burn rate by 0.002, from 0.01 at level 0 to 0.002 at level 4;
+        // clamped to between 0.002 and 0.01; the fill rate is always 25 times the burn rate, e.g.
         // a burn of 0.01 gives a fill of 0.25.
-        ThrustBurnRate = Mathf.Clamp(minClamp - (Constants.MAX_SHIP_UPGRADE * ThrustBurnRate * maxClamp), maxClamp, minClamp);
+        ThrustBurnRate = Mathf.Clamp(minClamp - (ThrustLevel * maxClamp), maxClamp, minClamp);
         ThrustFillRate = ThrustBurnRate * 25.0f;
 
         // Finishes a pending purchase once the refreshed inventory shows the ship as owned.
@@ -248,15 +260,12 @@ public class PlayerModel : ShopItem
         }
     }
 
-    /// <summary>
-    /// Reads and writes the same array as RecordSmashes.
-    /// </summary>
     public int RecordDistance
     {
-        get { return Constants.SafeGet(DBMgr.Instance.shipRecordSmashes, IndexID); }
+        get { return Constants.SafeGet(DBMgr.Instance.shipRecordDistance, IndexID); }
         set
         {
-            DBMgr.Instance.shipRecordSmashes[IndexID] = value;
+            DBMgr.Instance.shipRecordDistance[IndexID] = value;
         }
     }
 
@@ -389,7 +398,7 @@ public class PlayerModel : ShopItem
     public void ToggleShield(bool invincible)
     {
         if (shipShield != null)
-            shipShield.SetActive(false);
+            shipShield.SetActive(invincible);
     }
 
     public void ShatterGlass()
@@ -416,7 +425,7 @@ public class PlayerModel : ShopItem
             if (rb != null)
             {
                 // Only parts that have a Rigidbody get the impulse; Start adds one to every mesh.
-                rb.AddExplosionForce(force, new Vector3(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f)), 10, Random.Range(3f,5f),ForceMode.Impulse);
+                rb.AddExplosionForce(force, transform.position + new Vector3(Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f)), 10, Random.Range(3f,5f),ForceMode.Impulse);
             }
         }
     }

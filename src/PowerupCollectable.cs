@@ -18,11 +18,10 @@ public class PowerupCollectable : MonoBehaviour
 
 		if (collectEffect != null)
 		{
-			// Without a collectEffect, the pickup object is not destroyed.
 			GameObject effect = Instantiate<GameObject> (collectEffect, transform.position, Quaternion.identity);
 			Destroy (effect, 1f);
-			Destroy (gameObject, 1f);
 		}
+		Destroy (gameObject, 1f);
     }
 
     void OnTriggerEnter(Collider other)

@@ -357,9 +357,7 @@ public class ResultsPopUp : BasePopView
 
         if (loadingText != null)
         {
-            // Checks the weekly board, not the all-time board, to decide whether to show the
-            // loading message.
-            loadingText.text = (PFMgr.Instance.WeeklyTopScoreLB == null) ? "Loading ..." : 
+            loadingText.text = (PFMgr.Instance.AllTimeHighScoreLB == null) ? "Loading ..." : 
                 "All Time high score with your friends..";
         }
 

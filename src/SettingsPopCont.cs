@@ -116,7 +116,7 @@ public class SettingsPopCont : BasePopView
         {
             UserDisplayNameInput.gameObject.SetActive(true);
             // Shows "username ?" as a placeholder when no display name is set.
-            UserDisplayNameInput.text = string.IsNullOrEmpty(PFMgr.PF_diplayName.ToString()) ? "username ?" :
+            UserDisplayNameInput.text = string.IsNullOrEmpty(PFMgr.PF_diplayName) ? "username ?" :
                 PFMgr.PF_diplayName.ToString();
         }
 
@@ -161,6 +161,9 @@ public class SettingsPopCont : BasePopView
 
     public void OnEndDisplayNameEdit()
     {
+        // The "username ?" placeholder, left unedited, is not sent as a name.
+        if (UserDisplayNameInput.text == "username ?")
+            return;
         PFMgr.Instance.OnUpdateUserDisplayName(UserDisplayNameInput.text);
     }
         

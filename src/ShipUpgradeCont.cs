@@ -50,9 +50,9 @@ public class ShipUpgradeCont : MonoBehaviour
 	/// <summary>
 	/// Called by name through iTween's "onupdate", so renaming it stops the animation.
 	/// </summary>
-	private void onUpdateCost(int cost)
+	private void onUpdateCost(float cost)
 	{
-		upgradeCostTxt.text = "" + cost;
+		upgradeCostTxt.text = "" + (int)cost;
 	}
 	
 	public void UpdateInfo()

@@ -138,7 +138,7 @@ public class SoundManager : MonoBehaviour
 			ambiantChannel.volume = vol;
 			if(ambientName != null)
 			{
-				Instance.PlaySound(ambientName, Instance.ambientSounds, Instance.ambiantChannel);
+				Instance.PlaySound(ambientName, Instance.ambientSounds, Instance.ambiantChannel, vol);
 			}
 		}
 	}
@@ -156,8 +156,8 @@ public class SoundManager : MonoBehaviour
 		}
 		else
 		{
-			ambiantChannel.time = 0.0f;
-			ambiantChannel.volume = vol;
+			engineChannel.time = 0.0f;
+			engineChannel.volume = vol;
 			if(engineName != null)
 			{
 				this.PlaySound(engineName, engineSounds, engineChannel, vol);
@@ -181,6 +181,7 @@ public class SoundManager : MonoBehaviour
 	{
 		sfxChannel.UnPause();
 		musicChannel.UnPause();
+		smashChannel.UnPause();
 		ambiantChannel.UnPause();
 		engineChannel.UnPause();
 	}

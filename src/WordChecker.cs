@@ -32,6 +32,7 @@ public class WordChecker : MonoBehaviour {
     // Pickup Words
     public string pickupWord = string.Empty;
     CanvasGroup canvasGroup;
+    Coroutine hideRoutine;
     public Text currPickupWordHintTxt;
     public Text currPickupWordTxt;
 
@@ -363,7 +364,7 @@ public class WordChecker : MonoBehaviour {
         // Pick Word from the source
         if (wordSource != null && wordSource.Count > 0) {
             // Get Word
-            int randomIndex = Random.Range(0, wordSource.Count - 1);
+            int randomIndex = Random.Range(0, wordSource.Count);
             nextWordToPick = wordSource[randomIndex];
 
             // Split into chars[]
@@ -439,8 +440,10 @@ public class WordChecker : MonoBehaviour {
         // Toggle On
         Toggle (true);
 
-        // Delay and hide after 2secs
-        StartCoroutine(Constants.DelayAction(hideTime, () => {
+        // Delay and hide after 2secs; a later call restarts the delay
+        if (hideRoutine != null)
+            StopCoroutine(hideRoutine);
+        hideRoutine = StartCoroutine(Constants.DelayAction(hideTime, () => {
             Toggle(false);
         }));
     }

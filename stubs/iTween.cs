@@ -31,6 +31,12 @@ public class iTween : MonoBehaviour {
         t.onComplete = a["oncomplete"] as string;
     }
 
+    // Ends every tween on the target at once, without its "oncomplete".
+    public static void Stop(GameObject target) {
+        foreach (iTween running in target.GetComponents<iTween>())
+            if (running.enabled) running.Finish();
+    }
+
     public static void PunchScale(GameObject target, Vector3 amount, float time) {
         Add(target, Kind.PunchScale, Hash("amount", amount, "time", time));
     }

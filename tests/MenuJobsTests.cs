@@ -111,6 +111,10 @@ public class MenuJobsTests {
         PlayerModel ship = PlayerController.Instance.Ship;
         Assert.Equal((1, 1, 1), (ship.SmashLevel, ship.HandlingLevel, ship.ThrustLevel));
         Assert.Equal(700, DBMgr.TotalCoins);
+        // Each inventory refresh (here after two shop purchases) sets the stats again: one level's bonus each.
+        World.Run("tap PopupMgr.ShowPopupByType SHOP_POPUP", "tap coin_bundle_small.PurchaseProduct", "tap coin_bundle_small.PurchaseProduct");
+        Assert.Equal(new[] { 3.25, 0.3625, 0.9875 },
+            new[] { ship.TiltSpeed, ship.SteerBuildUp, ship.Acceleration }.Select(v => System.Math.Round(v, 4)));
         foreach (string row in new[] { "speedCont", "handlingCont", "thrustCont" }) {
             Assert.Contains(row + "/featureFillPercentTxt: 2/5", shown);
             Assert.Contains(row + "/upgradeCostTxt: 150", shown);

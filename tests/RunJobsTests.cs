@@ -257,12 +257,15 @@ public class RunJobsTests {
         while (G.gameDifficulty == DBMgr.DIFFICULTY.ROOKIE) World.Run("hold UpArrow 1");
         while (!GameManager.IsCrashed) Crash();
         Assert.Contains("mulliganCostInGemsTxt: 1", World.Run("wait 1.1", "show"));
-        World.Run("tap MulliganPopCont.OnUseMulliganByGemsBtn", "wait 2.1");
+        World.Run("wait 2", "tap MulliganPopCont.OnUseMulliganByGemsBtn", "wait 2.1");
         Assert.Equal(1, DBMgr.TotalGems);
         Crash();
         string second = World.Run("wait 1.1", "show");
         Assert.Contains("mulliganCostInGemsTxt: 2", second);
         Assert.False(Find<MulliganPopCont>().skipBtn.gameObject.activeSelf);
+        // The first show's countdown ended with the respawn: the second counts its own 5 s.
+        World.Run("wait 3.2");
+        Assert.Equal("MulliganPopCont", Popup());
         string refused = World.Run("tap MulliganPopCont.OnUseMulliganByGemsBtn", "show");
         Assert.Contains("popup: ShopPopUp", refused);
         Assert.Contains("infoTxt: Buy more | GEM", refused);
@@ -332,6 +335,7 @@ public class RunJobsTests {
         Assert.Contains("loadingText: All Time high score with your friends..", results);
         Assert.Equal((facebook, !facebook), (popup.allTimeTable.gameObject.activeInHierarchy, popup.fbConnectPanel.gameObject.activeInHierarchy));
         if (facebook) Assert.Contains("alltimeHighScorePanelCell0/bestSmashScoreTxt: " + score, results);
+        popup.weeklyTopScorePanel.tabbedCells[1] = null; // an empty slot in the table is passed over
         string weekly = World.Run("tap ResultsPopUp.OnWeeklyWorldScoreTabBtn", "show");
         Assert.Contains("weeklyTopScorePanelCell0/rankTxt: 1", weekly);
         Assert.Contains("weeklyTopScorePanelCell0/bestSmashScoreTxt: " + score, weekly);

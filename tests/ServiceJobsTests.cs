@@ -189,8 +189,10 @@ public class ServiceJobsTests {
     public void ChannelsPlayTheirNamedClipsAndPauseWithTheGame() {
         World.Boot();
         SoundManager s = SoundManager.Instance;
-        Assert.Equal("Ambience_Space", s.ambiantChannel.clip.name);
+        Assert.Equal(("Ambience_Space", 0.5f), (s.ambiantChannel.clip.name, s.ambiantChannel.volume));
         Assert.True(s.ambiantChannel.isPlaying);
+        s.PlayEngine("AlienHive_Simple", 0.01f); // as a run's start does; the ambience keeps its volume
+        Assert.Equal((0.01f, 0.5f), (s.engineChannel.volume, s.ambiantChannel.volume));
         World.Run(Run1, "wait 2", "tap PausePopCont.OnResumeOrStartGameBtn", "wait 4");
         Assert.Equal(("Call", true), (s.musicChannel.clip.name, s.musicChannel.isPlaying));
         Assert.Equal("AlienHive_Simple", s.engineChannel.clip.name);

@@ -44,7 +44,9 @@ namespace PixelShip {
             }
 
             for (var i = 0; i < tabbedCells.Length; i++) {
-                tabbedCells[i].UpdateToDefault();
+                if (tabbedCells[i] != null) {
+                    tabbedCells[i].UpdateToDefault();
+                }
             }
 
             if (lbItems == null) {

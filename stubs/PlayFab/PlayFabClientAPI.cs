@@ -14,7 +14,7 @@ namespace PlayFab {
     public enum PlayFabErrorCode {
         AccountBanned, AccountNotFound, AccountNotLinked, CloudScriptNotFound, EmailAddressNotAvailable, FacebookAPIError,
         InsufficientFunds, InvalidFacebookToken, InvalidParams, InvalidReceipt, InvalidUsernameOrPassword, ItemNotFound,
-        LinkedAccountAlreadyClaimed, NoMatchingCatalogItemForReceipt, NotAuthenticated, ProfaneDisplayName, ReceiptAlreadyUsed,
+        LinkedAccountAlreadyClaimed, NameNotAvailable, NoMatchingCatalogItemForReceipt, NotAuthenticated, ProfaneDisplayName, ReceiptAlreadyUsed,
         ReceiptCancelled, StoreNotFound, UsernameNotAvailable, WrongPrice, WrongVirtualCurrency
     }
 
@@ -100,7 +100,7 @@ namespace PlayFab {
         public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest r, Action<UpdateUserTitleDisplayNameResult> ok, Action<PlayFabError> fail) {
             Backend.Call(() => {
                 if (string.IsNullOrEmpty(r.DisplayName)) throw Fail(PlayFabErrorCode.InvalidParams, "DisplayName is required");
-                if (Backend.Other(a => a.DisplayName == r.DisplayName) != null) throw Fail(PlayFabErrorCode.UsernameNotAvailable, "Display name not available");
+                if (Backend.Other(a => a.DisplayName == r.DisplayName) != null) throw Fail(PlayFabErrorCode.NameNotAvailable, "Display name not available");
                 Backend.Current.DisplayName = r.DisplayName;
                 return new UpdateUserTitleDisplayNameResult { DisplayName = r.DisplayName };
             }, ok, fail);

@@ -154,6 +154,7 @@ namespace UnityEngine {
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time });
         }
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine); }
+        public void StopCoroutine(Coroutine routine) { Engine.routines.Remove(routine); }
         public Coroutine StartCoroutine(string methodName, object value = null) {
             MethodInfo m = Engine.Method(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));

@@ -39,9 +39,10 @@ public class DifficultyChangePanel : MonoBehaviour
 
 		void OnEnable ()
 		{
-				// Subscribed only while enabled, so a hidden panel is not refreshed and holds no
-				// handler after it is disabled.
+				// Subscribed only while enabled, so a hidden panel holds no handler after it is
+				// disabled; it is refreshed when enabled again, as the difficulty may have changed.
 				GameManager.DifficultyUpdateEvent += UpdateDifficultuInfo;
+				UpdateDifficultuInfo ();
 		}
 
 		void OnDisable ()

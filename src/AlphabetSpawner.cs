@@ -27,14 +27,14 @@ public void SpawnAlphabet(GameObject levelSection)
 		//Pick randon spawn point
 		Transform spawnTransform = spawnPoints[Random.Range(0, spawnPoints.Length)].transform;
 
-		GlassAlphabet tempPowerup = Instantiate(alphabetPrefabArry[Random.Range(0, alphabetPrefabArry.Count)],
+		GlassAlphabet alphabet = Instantiate(alphabetPrefabArry[Random.Range(0, alphabetPrefabArry.Count)],
 		                                      spawnTransform.position, spawnTransform.rotation)
  			as GlassAlphabet;
 
 		// Parenting to the spawn point makes the letter move with its section and get destroyed
 		// with it.
-		if(tempPowerup != null)
-			tempPowerup.transform.parent = spawnTransform;
+		if(alphabet != null)
+			alphabet.transform.parent = spawnTransform;
 		else 
 			Debug.Log("There was an error spawnnig an Alphabet");
 	}

@@ -14,7 +14,7 @@ public Text totalCostText;
 #endregion
 
 #region PRIVATE_MEMBERS
-int tempCost;
+int shownCost;
 #endregion
 
 #region UNITY_CYCLE
@@ -93,7 +93,7 @@ public void UpdateCostInfo(string lastBoostInfo = "")
 {
 	// The shown total tweens from the last displayed value to the new cost over half a second, and
 	// onUpdateCost stores each step.
-	iTween.ValueTo(gameObject, iTween.Hash("from", tempCost, "to", GameManager.Instance.TotalGameCost,
+	iTween.ValueTo(gameObject, iTween.Hash("from", shownCost, "to", GameManager.Instance.TotalGameCost,
 	                                       "onUpdate", "onUpdateCost", "time", 0.5f));
 	
 	currentBoostInfoText.text = lastBoostInfo;
@@ -139,10 +139,10 @@ public void OnStartGamePressed()
 /// iTween calls this by name through the onUpdate hash key, so renaming it silently breaks the cost
 /// tween.
 /// </summary>
-void onUpdateCost(int tcost)
+void onUpdateCost(int cost)
 {
-	totalCostText.text = "Total Cost: " + tcost;
-	tempCost = tcost;
+	totalCostText.text = "Total Cost: " + cost;
+	shownCost = cost;
 }
 #endregion
 }

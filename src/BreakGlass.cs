@@ -20,9 +20,9 @@ public class BreakGlass : MonoBehaviour {
 
 		for (int i = 0; i < numSmashed; i++)
 		{
-			var previousObject = GameManager.Instance.BrokenGlassGO;
+			var brokenGlassPrefabs = GameManager.Instance.BrokenGlassGO;
 
-			GameObject clone = Instantiate(previousObject[Random.Range(0, previousObject.Count)], transform.position, transform.rotation) as GameObject;
+			GameObject clone = Instantiate(brokenGlassPrefabs[Random.Range(0, brokenGlassPrefabs.Count)], transform.position, transform.rotation) as GameObject;
 			clone.transform.localScale = transform.lossyScale;
 
 			foreach (Transform child in clone.transform) 

@@ -49,7 +49,7 @@ public class DBMgr : MonoBehaviour
     public static float[] _mulliganConstant;
     public static float _mulliganAutoCloseDelay, _mulliganShowAfterDelay, _mulliganRespawnDelay;
     public static int _mulliganMaxPerGame, _mulliganCost;
-    public static int _gemsPerAdView, _coinToGemConversion;
+    public static int _gemsPerAdView, _gemToCoinConversion;
     public static int _cameraFOV;
     public static string _gameCreditsText, _copyRightText, _termsOfServiceURL;
     public static float[ ] _cameraZoomLevels;
@@ -327,7 +327,7 @@ public class DBMgr : MonoBehaviour
         _mulliganMaxPerGame = Mathf.RoundToInt(_mulliganConstant[3]);
         _mulliganCost = Mathf.RoundToInt(_mulliganConstant[4]);
 
-        _coinToGemConversion = PlayerPrefsX.GetInt(Constants.TD_gemToCoinConversion, 100);
+        _gemToCoinConversion = PlayerPrefsX.GetInt(Constants.TD_gemToCoinConversion, 100);
         _gemsPerAdView = PlayerPrefsX.GetInt(Constants.TD_gemsPerAdView, 1);
         _cameraFOV = PlayerPrefsX.GetInt(Constants.TD_cameraFOV, 75);
         // These are fixed, not loaded. Index 0 is used when zoom is off and index 1 when it is on,
@@ -363,7 +363,7 @@ public class DBMgr : MonoBehaviour
 
         // This runs after both inputs are loaded. With the defaults, 1 gem × 100 gives 100 coins
         // per ad view.
-        coinPerAdView = _gemsPerAdView * _coinToGemConversion;
+        coinPerAdView = _gemsPerAdView * _gemToCoinConversion;
         gemPerAdView = _gemsPerAdView;
         PlayerPrefs.Save();
     }
@@ -372,8 +372,8 @@ public class DBMgr : MonoBehaviour
     #region *InitAndLoadPlayerData
     public void InitAndLoadPlayerData()
     {
-        // This is the array length, not a level: each upgrade array defaults to 20 zeros.
-        int defaultUpgradeVal = 20;
+        // Each upgrade array defaults to 20 zeros.
+        int upgradeArrayLength = 20;
         zoomEnabled = PlayerPrefsX.GetBool(Constants.D_FPVEnabled, false);
         musicEnabled = PlayerPrefsX.GetBool(Constants.D_MusicEnabled, true);
         sfxEnabled = PlayerPrefsX.GetBool(Constants.D_SoundEnabled, true);
@@ -381,11 +381,11 @@ public class DBMgr : MonoBehaviour
         lastPlayedShipID = PlayerPrefsX.GetString(Constants.PD_LastPlayedShipID, "drone_0");
         ownedShips = PlayerPrefsX.GetStringArray(Constants.PD_PlayerShipInventory, new string[] { "drone_0" });
         unlockedShips = PlayerPrefsX.GetStringArray(Constants.PD_PlayerShipsUnlocked, new string[] { "drone_0" });
-        shipHandlingLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipHandlingLevels, new int[defaultUpgradeVal]);
-        shipThrustLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipThrustLevels, new int[defaultUpgradeVal]);
+        shipHandlingLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipHandlingLevels, new int[upgradeArrayLength]);
+        shipThrustLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipThrustLevels, new int[upgradeArrayLength]);
         // shipSpeedLevels is stored under the smash-levels key, both here and in
         // SaveLocalPlayerData.
-        shipSpeedLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipSmashLevels, new int[defaultUpgradeVal]);
+        shipSpeedLevels = PlayerPrefsX.GetIntArray(Constants.PD_ShipSmashLevels, new int[upgradeArrayLength]);
         LoadPermanantIAP();
     }
     #endregion

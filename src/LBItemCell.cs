@@ -53,7 +53,7 @@ public class LBItemCell : Button
     {
         
         // Matching is by display name, so every row sharing the player's name is highlighted.
-        bool _isYou = (PFMgr.PF_diplayName == entry.DisplayName);
+        bool isYou = (PFMgr.PF_diplayName == entry.DisplayName);
 
         interactable = true;
 
@@ -70,7 +70,7 @@ public class LBItemCell : Button
             bestDistanceTxt.gameObject.SetActive(!isScore);
 
             // 내 점수는 노란색 강조
-            bestDistanceTxt.color = _isYou ? Color.yellow : Color.white;
+            bestDistanceTxt.color = isYou ? Color.yellow : Color.white;
         }
 
         if (bestSmashScoreTxt != null)
@@ -79,7 +79,7 @@ public class LBItemCell : Button
             bestSmashScoreTxt.gameObject.SetActive(isScore);
 
             // 내 점수는 노란색 강조
-            bestSmashScoreTxt.color = _isYou ? Color.yellow : Color.white;
+            bestSmashScoreTxt.color = isYou ? Color.yellow : Color.white;
         }
 
 
@@ -100,7 +100,7 @@ public class LBItemCell : Button
             }
 
             // 내 점수는 노란색 강조
-            nameTxt.color = _isYou ? Color.yellow : Color.white;
+            nameTxt.color = isYou ? Color.yellow : Color.white;
         }
 
 
@@ -111,7 +111,7 @@ public class LBItemCell : Button
             rankTxt.text = string.Empty + (entry.Position + 1);
 
             // 내 점수는 노란색 강조
-            rankTxt.color = _isYou ? Color.yellow : Color.white;
+            rankTxt.color = isYou ? Color.yellow : Color.white;
         }      
     }
 

@@ -40,15 +40,15 @@ public class LoadingScreen : MonoBehaviour
 
     RawImage FindSpinnerImage()
     {
-        RawImage[] allISs = FindObjectsOfType<RawImage>();       
+        RawImage[] rawImages = FindObjectsOfType<RawImage>();       
 
-        foreach (RawImage i in allISs)
+        foreach (RawImage image in rawImages)
         {
             // Returns the first RawImage whose name contains Spinner, or null if there is none.
             // FindObjectsOfType does not define the order.
-            if (i.name.Contains("Spinner"))
+            if (image.name.Contains("Spinner"))
             {                
-                return i;
+                return image;
             }
         }
 

@@ -32,7 +32,7 @@ public class PFMgr : MonoBehaviour
 
     public static AUTH_TYPE PF_AuthType = AUTH_TYPE.LOGIN_CHOOSE;
 
-    public static bool IsLogErrorInProgress = false;
+    public static bool IsLogEventInProgress = false;
     public static bool IsPurchaseItemInProgress = false;
     public static bool IsSavePlayerDateInProgress = false;
 
@@ -144,16 +144,16 @@ public class PFMgr : MonoBehaviour
 
     public int InventoryItemCount( string itemID )
     {
-        int valid = 0;
+        int count = 0;
 
         if( userInventory != null )
         {
             foreach( ItemInstance item in userInventory )
             {
-                valid += string.Equals( item.ItemId, itemID ) ? 1 : 0;
+                count += string.Equals( item.ItemId, itemID ) ? 1 : 0;
             }
         }
-        return valid;
+        return count;
     }
 
     public StoreItem GetStoreItemForShipID( string itemID )
@@ -1272,19 +1272,19 @@ public class PFMgr : MonoBehaviour
 
     public void LogPFEvent(string eventName, Dictionary<string, object> eventBody, bool profileSet = false)
     {
-        if (!IsLoggedIn || IsLogErrorInProgress) return;
+        if (!IsLoggedIn || IsLogEventInProgress) return;
 
         var request = new WriteClientPlayerEventRequest {
             EventName = eventName,
             Body = eventBody
         };
 
-        IsLogErrorInProgress = true;
+        IsLogEventInProgress = true;
         PlayFabClientAPI.WritePlayerEvent(request, results => {
-            IsLogErrorInProgress = false;
+            IsLogEventInProgress = false;
 
         }, error => {
-            IsLogErrorInProgress = false;
+            IsLogEventInProgress = false;
          });
     }
 
@@ -1302,7 +1302,7 @@ public class PFMgr : MonoBehaviour
         }
     }
 
-    void OnPurchaseItemError( PlayFabError error, string itemID, string currKey, int price, string storeID )
+    void OnPurchaseItemError( PlayFabError error, string storeID, string itemID, int price, string currKey )
     {
         switch( error.Error )
         {

@@ -169,12 +169,12 @@ public class PlayerModel : ShopItem
         Acceleration -= ThrustLevel * MaxUpgAccel;
         SteerBuildUp += ThrustLevel * MaxUpgBuildup;
 
-        float maxClamp = 0.002f;
-        float minClamp = 0.01f;
+        float minBurnRate = 0.002f;
+        float maxBurnRate = 0.01f;
         // Each thrust level lowers the burn rate by 0.002, from 0.01 at level 0 to 0.002 at level 4;
         // clamped to between 0.002 and 0.01; the fill rate is always 25 times the burn rate, e.g.
         // a burn of 0.01 gives a fill of 0.25.
-        ThrustBurnRate = Mathf.Clamp(minClamp - (ThrustLevel * maxClamp), maxClamp, minClamp);
+        ThrustBurnRate = Mathf.Clamp(maxBurnRate - (ThrustLevel * minBurnRate), minBurnRate, maxBurnRate);
         ThrustFillRate = ThrustBurnRate * 25.0f;
 
         // Finishes a pending purchase once the refreshed inventory shows the ship as owned.

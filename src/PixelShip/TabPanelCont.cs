@@ -55,18 +55,18 @@ namespace PixelShip {
 
             // Entries beyond the number of cells are dropped. A null cell is skipped but still
             // uses up its slot, so entries stay aligned with cell positions.
-            var i_1 = 0;
+            var cellIndex = 0;
             foreach (var item in lbItems) {
-                if (i_1 >= tabbedCells.Length) {
+                if (cellIndex >= tabbedCells.Length) {
                     break;
                 }
 
-                var cell_0 = tabbedCells[i_1];
-                if (cell_0 != null) {
-                    cell_0.UpdateData(item, isScore);
+                var cell = tabbedCells[cellIndex];
+                if (cell != null) {
+                    cell.UpdateData(item, isScore);
                 }
 
-                i_1++;
+                cellIndex++;
             }
         }
 

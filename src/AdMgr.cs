@@ -37,13 +37,13 @@ public class AdMgr : MonoBehaviour
             // being online.
             if (GameCamera.VRModeEnabled)
             {
-                return Constants.IsOffline == false && _isVRReady;
+                return !Constants.IsOffline && _isVRReady;
             }
             else
             {
                 // This checks the rewardedVideo placement itself, whereas CanShowAVideo accepts
                 // the default placement.
-                return Constants.IsOffline == false && Advertisement.IsReady("rewardedVideo");
+                return !Constants.IsOffline && Advertisement.IsReady("rewardedVideo");
             }
         }
     }
@@ -54,11 +54,11 @@ public class AdMgr : MonoBehaviour
         {
             if (GameCamera.VRModeEnabled)
             {
-                return Constants.IsOffline == false && _isVRReady;
+                return !Constants.IsOffline && _isVRReady;
             }
             else
             {
-                return Constants.IsOffline == false && Advertisement.IsReady();
+                return !Constants.IsOffline && Advertisement.IsReady();
             }
         }
     }

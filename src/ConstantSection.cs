@@ -34,7 +34,7 @@ public class ConstantSection : LevelSection
 	{
 		// An infinite section never completes. Otherwise, with length 3, it completes after the
 		// third row.
-		return isInfinite == false && rowCount >= length;
+		return !isInfinite && rowCount >= length;
 	}
 
 	public override void Reset() {

@@ -97,7 +97,7 @@ public class DBMgr : MonoBehaviour
     public void ResetLocalData()
     {
         PlayerPrefs.DeleteAll();
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.DeleteAll();
+        ObscuredPrefs.DeleteAll();
     }
 
     public static void Log(string text)
@@ -345,7 +345,7 @@ public class DBMgr : MonoBehaviour
         _gameDiffEntryCost = PlayerPrefsX.GetIntArray(Constants.TD_gameDiffEntryCost, new int[] { 0, 150, 250, 300 });
         _gameRewardPerWord = PlayerPrefsX.GetIntArray(Constants.TD_gameDiffRewardPerWord, new int[] { 150, 300, 450, 600 });
         // Only a stored 1 turns the distance stat on. Any other number turns it off.
-        _showDistanceStat = (PlayerPrefsX.GetInt(Constants.TD_ShowDistStat, 1) == 1 ? true : false);
+        _showDistanceStat = PlayerPrefsX.GetInt(Constants.TD_ShowDistStat, 1) == 1;
         _minTrophyForFTUESKIP = PlayerPrefsX.GetInt(Constants.TD_MinTrophyForFTUESkip, 5);
 
         _facebookAppID = PlayerPrefsX.GetString(Constants.TD_facebookAppID, "YOUR_FACEBOOK_APP_ID");
@@ -401,8 +401,7 @@ public class DBMgr : MonoBehaviour
     public int UnlockedItemCount(string shipID)
     {
         // Returns 1 if the ship is unlocked and 0 otherwise, including when unlockedShips is null.
-        int count = ((unlockedShips != null) && unlockedShips.Contains(shipID)) ? 1 : 0;
-        return count;
+        return ((unlockedShips != null) && unlockedShips.Contains(shipID)) ? 1 : 0;
     }
 
     public void RewardGemsForAdView()

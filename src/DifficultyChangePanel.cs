@@ -85,7 +85,7 @@ public class DifficultyChangePanel : MonoBehaviour
 						// Exactly one medal is shown, the one whose array position equals the
 						// difficulty; a value past the array shows none.
 						foreach (Image icon in medalIcons) {
-								icon.gameObject.SetActive (i == diff ? true : false);
+								icon.gameObject.SetActive (i == diff);
 								i++;
 						}
 				}
@@ -100,7 +100,7 @@ public class DifficultyChangePanel : MonoBehaviour
 				if (lockPane != null) {
 						// The lock pane and the cost and reward panes are mutually exclusive, all
 						// keyed on isDiffAvailable.
-						lockPane.gameObject.SetActive (GameManager.Instance.isDiffAvailable ? false : true);
+						lockPane.gameObject.SetActive (!GameManager.Instance.isDiffAvailable);
 						if (trophyForThisLevelTxt != null)
 								trophyForThisLevelTxt.text = "" + GameManager.Instance.minTrophyForDiff + " Trophy Needed to Unlock !";
 				}

@@ -143,7 +143,7 @@ public class FBMgr : MonoBehaviour
 	#if !UNITY_WEBPLAYER
 				FB.LogAppEvent (
 		"fb_mobile_spent_credits",
-		(float)amount,
+		amount,
 		eventBody);
 	#endif
 		}
@@ -162,9 +162,7 @@ public class FBMgr : MonoBehaviour
 		public void SendAppInvite ()
 		{
 				string applink = "https://fb.me/YOUR_APP_LINK_ID";
-				string targetUrl = applink;
-		
-				targetUrl = Constants.StringFromJSONString (DBMgr._facebookAppLinkURL, "Android", applink);
+				string targetUrl = Constants.StringFromJSONString (DBMgr._facebookAppLinkURL, "Android", applink);
 
 				FB.Mobile.AppInvite (new System.Uri (targetUrl), new System.Uri (DBMgr._previewImageURL), HandleResult);
 		}

@@ -4,7 +4,7 @@ public class FuelCredit : Powerup
 {
     public override void ApplyPowerup()
     {
-        // Grants 5 thrust; the true flag is passed to UpdateThrust.
+        // The true flag fills the tank to MaxThrust, so the 5 is not used.
         PlayerController.Instance.UpdateThrust(5f, true);
         PowerupManager.OnPowerupCompleted( this );
     }

@@ -78,8 +78,8 @@ public class GameManager : MonoBehaviour {
 
     public void ResetBoost() {
         gameDifficulty = DBMgr.DIFFICULTY.ROOKIE;
-        // Six boost slots, all cleared, so the boost cost starts at zero.
-        boostSelected = new int[6];
+        // One slot per boost, all cleared, so the boost cost starts at zero.
+        boostSelected = new int[(int)DBMgr.BOOST_TYPE.MAX_BOOST];
         totalBoostCost = 0;
         totalModeCost = 0;
         diffModeCost = 0;
@@ -115,7 +115,7 @@ public class GameManager : MonoBehaviour {
         PilotController.Instance.OnGameStarted();
         // Players at or below the trophy limit start on the pause popup instead of the countdown,
         // so StartGameAndShowStats is not called from here for them.
-        if (DBMgr.TotalTrophy <= (int)DBMgr._minTrophyForFTUESKIP) {
+        if (DBMgr.TotalTrophy <= DBMgr._minTrophyForFTUESKIP) {
             PopupMgr.Instance.ShowPopupByType(Constants.PopupType.PAUSE_POPUP);
         } else {
             MenuSystem.Instance.ShowTimerWithTime(3, 2, Instance.StartGameAndShowStats);
@@ -203,7 +203,7 @@ public class GameManager : MonoBehaviour {
         }
         // Once any revive has been taken without gems, the flag stays set for the rest of the run,
         // so a later gem revive does not clear it.
-        if (!playVideoOnCrash) playVideoOnCrash = isGems ? false : true;
+        if (!playVideoOnCrash) playVideoOnCrash = !isGems;
         mulligansUsed++;
     }
 

@@ -29,8 +29,8 @@ public class GlassAlphabet : MonoBehaviour
 				Rigidbody rb = GetComponent<Rigidbody> ();
 
 
-				// Coins are awarded only when boost slot 5 is selected.
-				if (GameManager.Instance != null && GameManager.Instance.boostSelected [5] == 1) {
+				// Coins are awarded only when the MORE_COIN boost is selected.
+				if (GameManager.Instance != null && GameManager.Instance.boostSelected [(int)DBMgr.BOOST_TYPE.MORE_COIN] == 1) {
 						PlayerController.Instance.AwardCoin (points);
 				}
 				

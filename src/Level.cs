@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Settings for one shop level. DisplayName returns displayName, which is not declared in this
-/// class.
+/// Settings for one shop level. DisplayName returns the displayName it inherits from ShopItem.
 /// </summary>
 public class Level : ShopItem 
 {

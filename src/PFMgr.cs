@@ -950,7 +950,7 @@ public class PFMgr : MonoBehaviour
             if (currencyKey == Constants.COIN_KEY) DBMgr.TotalCoins = result.Balance;
             if (currencyKey == Constants.TROPHY_KEY) DBMgr.TotalTrophy = result.Balance;
 
-        }, OnPlayFabError, ( object ) currencyKey);
+        }, OnPlayFabError, currencyKey);
     }
 
     public void SubstractUserCurrency(string currencyKey, int deltaAmount)
@@ -965,7 +965,7 @@ public class PFMgr : MonoBehaviour
             if (currencyKey == Constants.COIN_KEY) DBMgr.TotalCoins = result.Balance;
             if (currencyKey == Constants.TROPHY_KEY) DBMgr.TotalTrophy = result.Balance;
 
-        }, OnPlayFabError, ( object ) currencyKey);
+        }, OnPlayFabError, currencyKey);
     }
     
 

@@ -48,7 +48,7 @@ public class PilotController : MonoBehaviour
     void Awake()
     {
         // Keeps the whole root hierarchy alive across scenes, not just this object.
-        DontDestroyOnLoad(transform.root.gameObject.gameObject);
+        DontDestroyOnLoad(transform.root.gameObject);
         Instance = this;
     }
 

@@ -15,7 +15,7 @@ public class PilotModel : ShopItem
     void Start()
     {
         ToggleShield(false);
-        anim = (Animator)GetComponent<Animator>();
+        anim = GetComponent<Animator>();
     }
 
     //===============================================

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -36,8 +35,8 @@ public class PlayerController : MonoBehaviour
     private int smashScoreThisRace;
     private int smashFillRate;
     private int smashMultiplier;
-    private Int32 gemsThisRace;
-    private Int32 coinsThisRace;
+    private int gemsThisRace;
+    private int coinsThisRace;
 
     private GameObject smashParticles;
 
@@ -175,7 +174,7 @@ public class PlayerController : MonoBehaviour
         get { return this.wordsThisRace.Count; }
     }
 
-    public System.Int32 GemsThisRace
+    public int GemsThisRace
     {
         get { return this.gemsThisRace; }
         set { this.gemsThisRace = value; }
@@ -190,7 +189,7 @@ public class PlayerController : MonoBehaviour
         set { currShipIndex = value; }
     }
 
-    public System.Int32 CoinThisRace
+    public int CoinThisRace
     {
         get { return this.coinsThisRace; }
         set { this.coinsThisRace = value; }
@@ -253,7 +252,7 @@ public class PlayerController : MonoBehaviour
     void Awake()
     {
         // The whole root object survives scene loads, so ship state carries across scenes.
-        DontDestroyOnLoad(transform.root.gameObject.gameObject);
+        DontDestroyOnLoad(transform.root.gameObject);
         Instance = this;
     }
 
@@ -420,7 +419,7 @@ public class PlayerController : MonoBehaviour
         ShowSmashParticles(false);
     }
 
-    public void SetUpShipWithIndex(Int32 indexID, bool isTrail = false)
+    public void SetUpShipWithIndex(int indexID, bool isTrail = false)
     {
         ShipIndex = indexID;
         SetShipModel();
@@ -558,10 +557,6 @@ public class PlayerController : MonoBehaviour
         // instantiated here.
         currentShip = Instantiate(shipToLoad, transform.position, transform.rotation) as PlayerModel;
         Ship.transform.parent = transform;
-
-
-        Color keepFogColor = RenderSettings.fogColor;
-        Color keepAmbientColor = RenderSettings.ambientLight;
     }
 
     private float GetSteerInput()

@@ -318,11 +318,9 @@ public class PlayerModel : ShopItem
 
     public int UpgradeCost(DBMgr.ShipFeature featureType)
     {
-        int upgradeCost = 0;
         int itemLvl = FeatureLevel(featureType);
         // Linear pricing, e.g. a base of 100, a multiplier of 50 and level 3 give 250.
-        upgradeCost = upgradeCostBase + (upgradeMul * itemLvl);
-        return upgradeCost;
+        return upgradeCostBase + (upgradeMul * itemLvl);
     }
 
     public bool IsFullyUpgraded()
@@ -405,7 +403,7 @@ public class PlayerModel : ShopItem
     {
         BreakGlass breakGlassObj = GetComponent<BreakGlass>();
         // Unity's bool conversion treats a destroyed component as false.
-        if ((bool)breakGlassObj)
+        if (breakGlassObj)
         {
             breakGlassObj.SmashIt(3, false, 1);
         }

@@ -20,7 +20,7 @@ public abstract class Powerup : MonoBehaviour
 	public abstract void ApplyPowerup();
 
 	/// <summary>
-	/// Undoes an active effect; the shown subclasses do nothing here.
+	/// Undoes an active effect; SlowMotion restores the speed, the credits do nothing here.
 	/// </summary>
 	public abstract void Cancel();
 }

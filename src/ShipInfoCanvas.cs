@@ -142,8 +142,7 @@ public class ShipInfoCanvas : MonoBehaviour
 
 			if(currDistanceTxt != null)
 			{
-				string dstString =  string.Empty + Mathf.RoundToInt(LevelManager.Instance.DistanceThisRace) + " m";
-				currDistanceTxt.text = dstString;
+				currDistanceTxt.text = string.Empty + Mathf.RoundToInt(LevelManager.Instance.DistanceThisRace) + " m";
 			}
 
 			if (recordDistanceTxt != null)
@@ -161,7 +160,7 @@ public class ShipInfoCanvas : MonoBehaviour
 		
 		if(pauseButton != null)
 		{
-			pauseButton.gameObject.SetActive(!(GameManager.currGameState == GameManager.GameState.Paused));
+			pauseButton.gameObject.SetActive(GameManager.currGameState != GameManager.GameState.Paused);
 		}
 	}
 

@@ -138,7 +138,7 @@ public class ShopIAPBundle : MonoBehaviour
 			if (priceInRMCont != null && priceInRM > 0)
 			{
 				priceInRMCont.gameObject.SetActive(true);
-				this.priceInRMTxt.text = "$ " + ((float)priceInRM/ 100f).ToString("F2");
+				this.priceInRMTxt.text = "$ " + (priceInRM / 100f).ToString("F2");
 			}
 
 			if(priceInGemsCont != null && priceInGems > 0)

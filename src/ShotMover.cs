@@ -16,9 +16,6 @@ using UnityEngine;
 		
 		public void	KillIt(bool isBlock = false)
 		{
-			GameObject g = null;			
-			Destroy (g, 1f);
-
 			Destroy(this.gameObject);
 		} //! KillIt().
 	} //! class

@@ -183,7 +183,7 @@ public class WordChecker : MonoBehaviour {
         }
 
         // Get the1st and last letter of the word
-        bool firstLastletter = (GameManager.Instance.boostSelected[2] == 1) ? true : false;
+        bool firstLastletter = GameManager.Instance.boostSelected[(int)DBMgr.BOOST_TYPE.WORD_HINT] == 1;
 
         nextWordLenHint = string.Empty;
         int index = 0;
@@ -217,10 +217,10 @@ public class WordChecker : MonoBehaviour {
         bool validLetter = false;
         pickupWord = string.Empty;
 
-        // Boost slot 0 allows letters in any order. Slot 1 removes matched letters from the
+        // The WORD_RAND boost allows letters in any order. WORD_CLEAR removes matched letters from the
         // upcoming alphabet list.
-        bool unOrderedWordBoostState = (GameManager.Instance.boostSelected[0] == 1) ? (true) : (false);
-        bool unlimitedPickupBoostState = (GameManager.Instance.boostSelected[1] == 1) ? (true) : (false);
+        bool unOrderedWordBoostState = GameManager.Instance.boostSelected[(int)DBMgr.BOOST_TYPE.WORD_RAND] == 1;
+        bool unlimitedPickupBoostState = GameManager.Instance.boostSelected[(int)DBMgr.BOOST_TYPE.WORD_CLEAR] == 1;
         
         // 1. PROCESS THE INPUOT
         // First check if we need to process the Boost for Out of Order Word
@@ -228,8 +228,7 @@ public class WordChecker : MonoBehaviour {
             int index = 0;
             bool found = false;
             foreach (string str in nextWordToPickArray) {
-                string convertedStr = str;
-                convertedStr = convertedStr.ToUpper();
+                string convertedStr = str.ToUpper();
                 // pickChar is compared against the upper-cased target letter, so callers must pass
                 // upper case.
                 if (convertedStr.Equals(pickChar)) {
@@ -250,8 +249,7 @@ public class WordChecker : MonoBehaviour {
             }
         }else {
         // Then we need to check if the letter match the next Alphabet, if yes we update the pick up
-        string nextChar = nextWordToPickArray[pickupWordLen];
-            nextChar = nextChar.ToUpper();
+        string nextChar = nextWordToPickArray[pickupWordLen].ToUpper();
             if (nextChar.Equals(pickChar)) {
                 pickupLettersArray[pickupWordLen] = pickChar;
                 pickupWordLen++;
@@ -311,19 +309,15 @@ public class WordChecker : MonoBehaviour {
             nextWordPrefabArrayList = new List<GlassAlphabet>();
 
             // Iterate through the letters
-            int index = 0;
             foreach (string letter in nextWordToPickArray) {
                 if (!string.IsNullOrEmpty(letter)) {
                     string converted = letter.ToUpper();
                     // Subtracting 65 ('A') maps A to 0 and C to 2. The level's alphabets array is
                     // expected in A–Z order.
-                    int ascii = converted[0];
-                    ascii = ascii - 65;
+                    int ascii = converted[0] - 65;
 
                     // ADD ALLways
                     nextWordPrefabArrayList.Add(LevelManager.Instance.CurrentLevel.alphabets[ascii]);
-
-                    index++;
                 }
                 else {
                     Debug.Log(">>> the array element is Null");
